@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class exFlipSprite : MonoBehaviour 
+{
+	private exSprite sprite;
+
+	public bool flipRandomly = true;
+
+	private void Awake()
+	{
+		sprite = GetComponent<exSprite>();
+		if (sprite != null)
+		{
+			// Each sprite has a 50% chance of being mirrored once, when it wakes.
+			if (Random.value >= 0.5f)
+			{
+				sprite.HFlip();
+			}
+		}
+	}
+}
