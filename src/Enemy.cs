@@ -184,7 +184,7 @@ public class Enemy : Entity {
 		return extraColors.Count;
 	}
 
-	public bool Kill(eDeathType byDeathType) {
+	public bool Kill(eDeathType byDeathType = eDeathType.Normal) {
 		// Returns false for an already dead wolf so a second kill does not restart the death
 		// sequence or change its death type.
 		if (health.number <= 0) {

@@ -154,9 +154,9 @@ public class FlyingCreature : Creature
 		this.inFlightSequence = false;
 		this.UnlockActiveBehavior(Creature.eBehavior.Flying);
 		// Only pick a resting behavior when nothing else is queued.
-		if (this.nextBehavior == Creature.eBehavior.Uninitialized)
+		if (this.nextBehavior == Creature.eBehavior.None)
 		{
-			bool started = this.SetNextBehavior(this.shouldCheer ? Creature.eBehavior.CheerIdle : Creature.eBehavior.Idle);
+			bool started = this.SetNextBehavior(this.shouldCheer ? Creature.eBehavior.CheerForRound : Creature.eBehavior.Idle);
 			if (!started)
 			{
 				// Falls back to Idle if the cheer idle cannot start.

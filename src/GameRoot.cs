@@ -6,7 +6,6 @@ using System;
 using System.ComponentModel;
 using System.Security.Cryptography;
 using System.Text; 
-using System.Diagnostics;
 using System.IO;
 using Elsalia.Social;
 

@@ -431,7 +431,7 @@ public class HUDController: MonoBehaviour
 		StartToHideButtons(null);
 	}
 	
-	public void StartToHideButtons(HUDElement[] exceptions)
+	public void StartToHideButtons(params HUDElement[] exceptions)
 	{
 		StopCoroutine("HidePlayButtons");
 		// Started by name so it can be stopped by name, which allows only one argument; the

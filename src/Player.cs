@@ -701,7 +701,7 @@ public class Player : Entity
 			float screenXDist = 0.6f * (Screen.width - tScreenPos.x);
 			
 			List<Enemy> enemies = new List<Enemy>();
-			for ( int index = 0; index < GameRoot.EnemySpawnerMain.living.Length; index++ ) 
+			for ( int index = 0; index < GameRoot.EnemySpawnerMain.living.Count; index++ ) 
 			{
 				Enemy enemyUnderTest = GameRoot.EnemySpawnerMain.living[ index ];
 

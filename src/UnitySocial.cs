@@ -169,6 +169,7 @@ public static class UnitySocial
 
 	public static void ResetAchievements()
 	{
+		UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform.ResetAllAchievements(ResetAchievementsHandler);
 	}
 
     public static void LoadAchievements()
@@ -227,6 +228,7 @@ public static class UnitySocial
 
     public static void SubmitHighScore(int score, eGameStateType gameType)
     {
+        GameRoot.UIRootMain.StartCoroutine(SubmitHighScore_Coroutine(score, gameType));
     }
   
 	/// <summary>
@@ -310,6 +312,10 @@ public static class UnitySocial
                 if (!achievementLoaded)
                 {
                     success = false;
+                }
+                else
+                {
+                    achievement.ReportProgress(result => success = result);
                 }
 
                 return success;

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which encounter lists the EnemySpawner plays: one set per game mode.
+/// </summary>
+public enum EncounterSet
+{
+	Ramp,
+	Insanity,
+	Easy
+}
