@@ -14,7 +14,7 @@ public class VignetteController : MonoBehaviour
 	private UIWidget[] widgets;
 	private float[] fullAlphas;
 
-	// 0 is hidden, 1 is the scene's alpha. The vignette starts shown, as the title screen has it.
+	// 0 is hidden, 1 is full. It starts as the scene has it: shown unless every widget is at 0.
 	private float level = 1.0f;
 
 	#endregion //Member Variables
@@ -51,13 +51,18 @@ public class VignetteController : MonoBehaviour
 			return;
 		}
 
-		// Inactive children are included, so a widget shown later still fades with the rest.
+		// Inactive children are included, so a widget shown later still fades with the rest. Full
+		// is the alpha each widget has in the scene, or 1 for a widget that starts hidden.
 		widgets = GetComponentsInChildren<UIWidget>(true);
 		fullAlphas = new float[widgets.Length];
+		bool anyShown = false;
 		for (int i = 0; i < widgets.Length; i++)
 		{
-			fullAlphas[i] = widgets[i].alpha;
+			float alpha = widgets[i].alpha;
+			anyShown |= alpha > 0.0f;
+			fullAlphas[i] = (alpha > 0.0f) ? alpha : 1.0f;
 		}
+		level = (anyShown || widgets.Length == 0) ? 1.0f : 0.0f;
 	}
 
 	private void Fade(float targetLevel, float seconds)

@@ -52,6 +52,8 @@ public static partial class Scene
         BuildHUD();
         BuildPlayer();
         BuildSpawner();
+        BuildTutorial();
+        BuildScores();
     }
 
     static void BuildHUD()
@@ -100,7 +102,6 @@ public static partial class Scene
         Wire(hud);
 
         BuildPause(panel);
-        BuildHowToPlay();
     }
 
     static UISlider Slider(GameObject parent, string name, Color color, float x)
@@ -233,13 +234,6 @@ public static partial class Scene
         pause.mainMenuButton = Add<UIButtonDelegate>(Button(panel, "MainMenuButton", null, null, "MAIN MENU", 0, -60));
         pause.volumeButton = Button(panel, "VolumeButton", null, null, null, 400, -300);
         pause.whenPausedAnchors = new GameObject[0];
-    }
-
-    static void BuildHowToPlay()
-    {
-        var panel = Panel("PanelHowToPlay");
-        var howTo = Add<HowToPlayController>(panel);
-        Wire(howTo);
     }
 
     static GameObject BackgroundProps(BackgroundManager.eBackground type)

@@ -26,6 +26,9 @@ public static class Show
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "frame {0}  time {1:F2}s", Time.frameCount, Time.time));
         Console.WriteLine("states: " + string.Join(" > ", States().Select(s => s.GetGameStateType().ToString()))
             + "  (focused: " + GameStateManager.GetFocusedGameStateType() + ")");
+        Camera cam = GameRoot.CameraMain;
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera: ({0:F0}, {1:F0}) size {2:F0}",
+            cam.transform.position.x, cam.transform.position.y, cam.orthographicSize));
         var panels = GameRoot.UIRootMain.GetComponentsInChildren<UIPanel>().Select(p => p.name).Distinct();
         Console.WriteLine("panels: " + string.Join(", ", panels));
         foreach (var label in GameRoot.UIRootMain.GetComponentsInChildren<UILabel>())

@@ -141,7 +141,11 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine("[Log] " + message); }
         public static void LogWarning(object message) { Console.WriteLine("[Warning] " + message); }
         public static void LogError(object message) { Console.WriteLine("[Error] " + message); }
-        public static void LogException(Exception e) { Console.WriteLine("[Exception] " + e); }
+        public static void LogException(Exception e)
+        {
+            string where = (e.StackTrace ?? "").Split('\n').FirstOrDefault(l => l.Contains(".cs:line")) ?? "";
+            Console.WriteLine("[Exception] " + e.GetType().Name + ": " + e.Message + " " + where.Trim());
+        }
     }
 
     // Kept in a JSON file under persistentDataPath, so values last between runs.

@@ -1,0 +1,19 @@
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void TapOnTheTitleOpensTheMainMenuWhoseButtonsRespond()
+        {
+            using var host = new HostRun();
+            string output = host.Play("wait 1.5", "click TapScreenButton", "wait 1.5", "show", "click PlayButton", "wait 2", "show");
+
+            Assert.Contains("states: MainMenu  (focused: MainMenu)", HostRun.Screen(output, 0));
+            Assert.Contains("PanelMainMenu/ButtonRoot/PlayButton/Label: \"PLAY\"", HostRun.Screen(output, 0));
+            Assert.Contains("states: ChallengeOptions", HostRun.Screen(output, 1));
+            Assert.Contains("SwatchHard/Label: \"INSANITY\"", HostRun.Screen(output, 1));
+        }
+    }
+}
