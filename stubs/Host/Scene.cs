@@ -18,6 +18,9 @@ public static partial class Scene
         BuildWorld();
         BuildUI();
         BuildPlay();
+        // As the scene is loaded, no serialized curve, list or [Serializable] options field is left null.
+        foreach (var go in PlayerLoop.AllGameObjects())
+            foreach (var c in go.GetComponents<MonoBehaviour>()) Fill(c, 0, false);
         PlayerLoop.EndLoading(mb => mb is GameRoot ? 0 : mb is GameStateManager ? 2 : 1);
     }
 
@@ -95,6 +98,12 @@ public static partial class Scene
     // reference to a component, a placeholder child object holding one (or the owner's own, where it has one).
     static T Wire<T>(T component, int depth = 2) where T : Component
     {
+        Fill(component, depth, true);
+        return component;
+    }
+
+    static void Fill(Component component, int depth, bool placeholders)
+    {
         for (Type t = component.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
         {
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -103,11 +112,11 @@ public static partial class Scene
                 if (f.IsInitOnly || f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                 object value = f.GetValue(component);
                 if (value is UnityEngine.Object uo ? uo : value != null) continue;
-                object filled = Placeholder(component, f.FieldType, f.Name, depth);
+                if (!placeholders && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) continue;
+                object filled = placeholders || !f.FieldType.IsArray ? Placeholder(component, f.FieldType, f.Name, depth) : Array.CreateInstance(f.FieldType.GetElementType(), 0);
                 if (filled != null) f.SetValue(component, filled);
             }
         }
-        return component;
     }
 
     static object Placeholder(Component owner, Type type, string name, int depth)

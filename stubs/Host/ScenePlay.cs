@@ -61,7 +61,8 @@ public static partial class Scene
         var panel = Panel("PanelPlay");
         hud = Add<HUDController>(panel);
 
-        var scoreRoot = Child(panel, "ScoreRoot", 0, 300);
+        // The score label's grandparent holds the score display (the tutorial hides it by that path).
+        var scoreRoot = Child(Child(panel, "ScoreAnchor", 0, 300), "ScoreRoot");
         Slide(scoreRoot, 0, 200, 0.5f, true);
         hud.scoreLabel = Label(scoreRoot, "ScoreLabel", "0");
         hud.multiplierLabel = Label(scoreRoot, "MultiplierLabel", "", 150, 0);
@@ -102,6 +103,29 @@ public static partial class Scene
         Wire(hud);
 
         BuildPause(panel);
+        BuildNextRound(scoreRoot);
+    }
+
+    static void BuildNextRound(GameObject hudScoreRoot)
+    {
+        var panel = Panel("PanelNextRound");
+        var next = Add<NextRoundController>(panel);
+        next.hudScoreRoot = hudScoreRoot;
+        var roundComplete = Child(panel, "RoundComplete", 0, 0, false);
+        next.roundCompleteLabel = Label(roundComplete, "RoundCompleteLabel", "", 0, 150).gameObject;
+        Slide(next.roundCompleteLabel, 0, 500);
+        next.bonusRoot = Child(panel, "BonusRoot", 0, 0, false);
+        next.bonusTextRoot = Child(next.bonusRoot, "BonusText");
+        next.roundBonusLabel = Label(next.bonusTextRoot, "RoundBonusLabel", "ROUND BONUS", -100, 50);
+        next.roundBonusPointsLabel = Label(next.bonusTextRoot, "RoundBonusPointsLabel", "", 150, 50);
+        next.perfectBonusLabel = Label(next.bonusTextRoot, "PerfectBonusLabel", "PERFECT BONUS", -100, 0);
+        next.perfectBonusPointsLabel = Label(next.bonusTextRoot, "PerfectBonusPointsLabel", "", 150, 0);
+        next.bonusStartOffset = next.perfectBonusStartOffset = new Vector3(-200, 0, 0);
+        var nextRoot = Child(panel, "NextRoundRoot", 0, 0, false);
+        next.nextRoundButton = Button(Child(nextRoot, "Anchor", 0, -200), "NextRoundButton", panel, "Exit", "NEXT ROUND");
+        Add<NextRoundButtonController>(next.nextRoundButton);
+        next.nextRoundSound = Add<AudioSource>(panel);
+        next.nextRoundSound.clip = new AudioClip { name = "NextRound" };
     }
 
     static UISlider Slider(GameObject parent, string name, Color color, float x)
@@ -191,6 +215,7 @@ public static partial class Scene
         spawner.minKillToSpawnItem = spawner.maxKillToSpawnItem = int.MaxValue;
         spawner.itemsInShuffleBag = new List<ItemType> { ItemType.MagicWand };
         spawner.itemsInShuffleBagEasy = new List<ItemType> { ItemType.MagicWand };
+        spawner.dummyWolfColorIndices = new List<int> { 0, 1, 2, 3, 4, 5 };
         spawner.challengeRampEncounters = Encounters("ChallengeRamp1", "ChallengeRamp2", "ChallengeRamp3");
         spawner.challengeLoopEncounters = Encounters("ChallengeLoop1", "ChallengeLoop2");
         spawner.insanityRampEncounters = Encounters("InsanityRamp1", "InsanityRamp2");

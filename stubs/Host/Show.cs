@@ -47,7 +47,12 @@ public static class Show
 
     static object Private(object target, string field)
     {
-        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return f.GetValue(target);
+        }
+        return null;
     }
 
     static void PrintPlay()

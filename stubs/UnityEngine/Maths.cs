@@ -382,12 +382,18 @@ namespace UnityEngine
         }
     }
 
+    // The setting GAME_RANDOM_SEED fixes the seed, so that runs repeat; the game's own seeding is then ignored.
     public static class Random
     {
-        static System.Random rng = new System.Random(0);
+        static readonly string fixedSeed = Environment.GetEnvironmentVariable("GAME_RANDOM_SEED");
+        static System.Random rng = new System.Random(fixedSeed != null ? int.Parse(fixedSeed) : 0);
         static int seedValue;
 
-        public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
+        public static int seed
+        {
+            get { return seedValue; }
+            set { seedValue = value; if (fixedSeed == null) rng = new System.Random(value); }
+        }
         public static float value { get { return (float)rng.NextDouble(); } }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }

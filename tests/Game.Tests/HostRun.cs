@@ -22,6 +22,7 @@ namespace Game.Tests
                 RedirectStandardError = true,
                 UseShellExecute = false,
             };
+            start.Environment["GAME_RANDOM_SEED"] = "1";
             foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--offline", "--data", DataDir, script })
                 start.ArgumentList.Add(arg);
             using var process = Process.Start(start);
@@ -29,6 +30,12 @@ namespace Game.Tests
             string output = process.StandardOutput.ReadToEnd();
             if (!process.WaitForExit(120000)) { process.Kill(true); throw new TimeoutException(output); }
             return output + error.Result;
+        }
+
+        // From the title to the first frames of a game of the given difficulty (SwatchEasy, SwatchMedium, SwatchHard).
+        public static string[] StartGame(string swatch, params string[] then)
+        {
+            return new[] { "wait 1.5", "click TapScreenButton", "wait 1.5", "click PlayButton", "wait 2", "click " + swatch }.Concat(then).ToArray();
         }
 
         // The text that a "show" printed, the Nth one counting from 0.
