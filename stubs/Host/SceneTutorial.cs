@@ -44,8 +44,6 @@ public static partial class Scene
         how.BlueHighlight = Sprite(panel, "BlueHighlight", 200, -300);
         how.HalfHighlight = Sprite(panel, "HalfHighlight", -400, -300);
         how.FullHighlight = Sprite(panel, "FullHighlight", 400, -300);
-        foreach (var highlight in new[] { how.RedHighlight, how.GreenHighlight, how.BlueHighlight, how.HalfHighlight, how.FullHighlight })
-            highlight.transform.localScale = new Vector3(120, 120, 1);
 
         how.tweensToRespect = new List<PennerTween> { hud.transform.Find("ColorButtons").GetComponent<PennerTween>() };
         return how;
@@ -92,10 +90,9 @@ public static partial class Scene
         var swatch = Button(grid.gameObject, "ColorSwatch", panel, "OnClickSwatch", null);
         swatch.transform.localScale = Vector3.one;
         Sprite(swatch, "Swatch").transform.localScale = new Vector3(80, 80, 1);
-        Sprite(swatch, "Locked").transform.localScale = new Vector3(80, 80, 1);
+        Sprite(swatch, "Locked");
         practice.colorSwatchTemplate = swatch;
         practice.selectionSprite = Sprite(panel, "Selection");
-        practice.selectionSprite.transform.localScale = new Vector3(96, 96, 1);
 
         practice.colorSumController = ColorSum(panel, 0, 60);
         practice.explanationLabel = Label(panel, "ExplanationLabel", "", 0, 130);

@@ -12,24 +12,63 @@ namespace Game.Tests
 
         public HostRun() { Directory.CreateDirectory(DataDir); }
 
+        Process live;
+
+        // Starts the host reading commands from its standard input.
+        public void Start() { live = Process.Start(StartInfo(null)); }
+
+        // Sends one command and returns what it printed.
+        public string Send(string command)
+        {
+            live.StandardInput.WriteLine(command);
+            live.StandardInput.WriteLine("frames 0");
+            live.StandardInput.Flush();
+            var text = new System.Text.StringBuilder();
+            string line;
+            while ((line = live.StandardOutput.ReadLine()) != null && line != "> frames 0") text.AppendLine(line);
+            return text.ToString();
+        }
+
         public string Play(params string[] lines)
         {
             string script = Path.Combine(DataDir, "script.txt");
             File.WriteAllLines(script, lines);
+            using var process = Process.Start(StartInfo(script));
+            var error = process.StandardError.ReadToEndAsync();
+            string output = process.StandardOutput.ReadToEnd();
+            if (!process.WaitForExit(120000)) { process.Kill(true); throw new TimeoutException(output); }
+            return output + error.Result;
+        }
+
+        ProcessStartInfo StartInfo(string script)
+        {
             var start = new ProcessStartInfo("dotnet")
             {
                 RedirectStandardOutput = true,
+                RedirectStandardInput = script == null,
                 RedirectStandardError = true,
                 UseShellExecute = false,
             };
             start.Environment["GAME_RANDOM_SEED"] = "1";
             foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--offline", "--data", DataDir, script })
-                start.ArgumentList.Add(arg);
-            using var process = Process.Start(start);
-            var error = process.StandardError.ReadToEndAsync();
-            string output = process.StandardOutput.ReadToEnd();
-            if (!process.WaitForExit(120000)) { process.Kill(true); throw new TimeoutException(output); }
-            return output + error.Result;
+                if (arg != null) start.ArgumentList.Add(arg);
+            return start;
+        }
+
+        // Mixes the colour of the nearest wolf with the number keys (1-3 red, 4-6 green, 7-9 blue: none, half, full) and fires.
+        public string ShootNearest()
+        {
+            string screen = Send("show");
+            var nearest = System.Text.RegularExpressions.Regex.Matches(screen, @"wolf (?<name>[A-Za-z ]+?)(?: \(\+[^)]*\))? at (?<d>-?\d+)%")
+                .OrderBy(m => int.Parse(m.Groups["d"].Value)).FirstOrDefault();
+            if (nearest == null) { Send("wait 0.5"); return screen; }
+            var map = (ColorMap)UnityEngine.Resources.Load("ColorMap");
+            UnityEngine.Color color = map.FindColorPairByName(nearest.Groups["name"].Value).input;
+            for (int channel = 0; channel < 3; channel++)
+                if (color[channel] > 0) Send("key Alpha" + (1 + 3 * channel + (color[channel] >= 1 ? 2 : 1)));
+            Send("key Space");
+            Send("wait 1.6");
+            return screen;
         }
 
         // From the title to the first frames of a game of the given difficulty (SwatchEasy, SwatchMedium, SwatchHard).
@@ -44,6 +83,10 @@ namespace Game.Tests
             return output.Split("> show").Skip(n + 1).First().Split("\n> ")[0];
         }
 
-        public void Dispose() { try { Directory.Delete(DataDir, true); } catch (IOException) { } }
+        public void Dispose()
+        {
+            if (live != null && !live.HasExited) live.Kill(true);
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
     }
 }

@@ -20,5 +20,24 @@ namespace Game.Tests
             Assert.Contains("score 48  kills 2  round 1  streak 0  multiplier x1", HostRun.Screen(output, 3));
             Assert.DoesNotContain("[Exception]", output);
         }
+
+        [Fact]
+        public void ClearingTheEncounterCompletesTheRoundAndTheNextRoundGoesOn()
+        {
+            using var host = new HostRun();
+            host.Start();
+            foreach (string line in HostRun.StartGame("SwatchHard", "wait 3")) host.Send(line);
+            string screen = "";
+            for (int shot = 0; shot < 40 && !screen.Contains("ROUND 1 COMPLETE"); shot++) screen = host.ShootNearest();
+
+            Assert.True(screen.Contains("states: Insanity > SwitchBackgrounds > NextRound"), screen);
+            for (int second = 0; second < 20 && !screen.Contains("NextRoundButton/Label"); second++) screen = host.Send("wait 1") + host.Send("show");
+            Assert.Contains("RoundBonusPointsLabel: \"+", screen);
+            host.Send("click NextRoundButton");
+            host.Send("wait 4");
+            screen = host.Send("show");
+            Assert.True(screen.Contains("states: Insanity  (focused: Insanity)"), screen);
+            Assert.Contains("round 2", screen);
+        }
     }
 }
