@@ -260,7 +260,7 @@ public class GameRoot : MonoBehaviour {
                     "&game_id=" + cScoreoidGameKey +
                     "&response=json" + "&username=" + escapedName +
                     "&score=" + PlayerMain.Score + "&platform=global" +
-                    "&leaderboard= " + escapedName +
+                    "&leaderboard=" + escapedName +
                     "&difficulty=" + GetDifficultyIntForCurrentGameType();
             globalForm.AddField("game_id", cScoreoidGameKey);
 
@@ -272,7 +272,7 @@ public class GameRoot : MonoBehaviour {
                         "&game_id=" + cScoreoidGameKey +
                         "&response=json" + "&username=FB" + UnitySocial.FB_GetUserFBID().ToString() +
                         "&score=" + PlayerMain.Score + "&platform=facebook" +
-                        "&leaderboard= " + escapedName +
+                        "&leaderboard=" + escapedName +
                         "&difficulty=" + GetDifficultyIntForCurrentGameType();
                 facebookForm.AddField("game_id", cScoreoidGameKey);
                 facebookForm.AddField("s", Encrypt(facebookPost));

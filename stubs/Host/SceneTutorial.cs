@@ -58,11 +58,11 @@ public static partial class Scene
         sum.threeColorRoot = Child(sum.gameObject, "ThreeColorRoot");
         sum.inputColors = new[]
         {
-            Sprite(sum.commonRoot, "InputColor0", -150, 0),
-            Sprite(sum.commonRoot, "InputColor1", -75, 0),
+            Sprite(sum.commonRoot, "InputColor0", -75, 0),
+            Sprite(sum.commonRoot, "InputColor1", -150, 0),
             Sprite(sum.threeColorRoot, "InputColor2", -225, 0),
         };
-        sum.colorSum = Sprite(sum.commonRoot, "ColorSum", 75, 0);
+        sum.colorSum = Sprite(sum.commonRoot, "Sum", 75, 0);
         return sum;
     }
 
