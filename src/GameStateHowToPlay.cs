@@ -53,6 +53,7 @@ public class GameStateHowToPlay : GameStatePlay
 	}
 	public override void OnActiveEnd()
 	{
+		base.OnActiveEnd ();
 		StopCoroutine("SpawnCoroutine");
 		spawningDone = false;
 	}

@@ -212,9 +212,7 @@ public static partial class Scene
         var spawner = Add<EnemySpawner>(go);
         spawner.enemyPrefab = WolfPrefab("Wolf", typeof(Enemy));
         spawner.enemyDummyPrefab = WolfPrefab("DummyWolf", typeof(Dummy));
-        spawner.minKillToSpawnItem = spawner.maxKillToSpawnItem = int.MaxValue;
-        spawner.itemsInShuffleBag = new List<ItemType> { ItemType.MagicWand };
-        spawner.itemsInShuffleBagEasy = new List<ItemType> { ItemType.MagicWand };
+        BuildItems(spawner);
         spawner.dummyWolfColorIndices = new List<int> { 0, 1, 2, 3, 4, 5 };
         spawner.challengeRampEncounters = Encounters("ChallengeRamp1", "ChallengeRamp2", "ChallengeRamp3");
         spawner.challengeLoopEncounters = Encounters("ChallengeLoop1", "ChallengeLoop2");
