@@ -271,8 +271,8 @@ public static partial class Scene
     {
         creatures.creaturePackages = new List<CreatureManager.CreaturePackage>
         {
-            Creature("Bunny", typeof(BasicCreature), CreatureManager.eCreatureSpawnType.OnRound, 1),
-            Creature("Bird", typeof(FlyingCreature), CreatureManager.eCreatureSpawnType.RandomAfterRound, 2),
+            Creature("Bunny", typeof(BasicCreature), CreatureManager.eCreatureSpawnType.OnRound, 0),
+            Creature("Bird", typeof(FlyingCreature), CreatureManager.eCreatureSpawnType.RandomAfterRound, 1),
         };
     }
 

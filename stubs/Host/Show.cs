@@ -29,6 +29,7 @@ public static class Show
         Camera cam = GameRoot.CameraMain;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera: ({0:F0}, {1:F0}) size {2:F0}",
             cam.transform.position.x, cam.transform.position.y, cam.orthographicSize));
+        Console.WriteLine("background: " + Private(GameRoot.BackgroundManager, "currentBackground") + "  music: " + GameRoot.Music.CurrentCategory);
         var panels = GameRoot.UIRootMain.GetComponentsInChildren<UIPanel>().Select(p => p.name).Distinct();
         Console.WriteLine("panels: " + string.Join(", ", panels));
         foreach (var label in GameRoot.UIRootMain.GetComponentsInChildren<UILabel>())
@@ -79,6 +80,8 @@ public static class Show
                 extras.Length > 0 ? " (+" + extras + ")" : "", distance, e.isMegaWolf ? " mega" : "", e.IsJumper ? " jumping" : "",
                 e is Dummy ? " dummy" : ""));
         }
+        foreach (Creature c in (IEnumerable<Creature>)Private(GameRoot.CreatureManager, "spawnedCreatures"))
+            Console.WriteLine("  creature " + Utilities.RemoveCloneSuffix(c.transform.parent.name) + " " + typeof(Creature).GetProperty("CurrentBehavior", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c));
         foreach (ItemBase item in UnityEngine.Object.FindObjectsOfType(typeof(ItemBase)))
         {
             Vector3 p = cam.WorldToScreenPoint(item.transform.position);

@@ -13,6 +13,8 @@ namespace Game.Tests
                 "key Alpha6", "key Space", "wait 1.5", "show", "key Alpha3", "key Space", "wait 1.5", "show"));
 
             Assert.Contains("wolf Blue at", HostRun.Screen(output, 0));
+            Assert.Contains("camera: (0, 0) size 360", HostRun.Screen(output, 0));
+            Assert.Contains("background: War  music: GamePlay", HostRun.Screen(output, 0));
             string afterKill = HostRun.Screen(output, 1);
             Assert.Contains("colour Black  health 1  score 16  kills 1  round 1  streak 1  multiplier x2", afterKill);
             Assert.DoesNotContain("wolf Blue at", afterKill);
