@@ -237,6 +237,7 @@ public static partial class Scene
             Clip("Death", 0.8f), Clip("DeathByLightning", 0.8f), Clip("Knockback", 0.4f), Clip("ColorShotOff", 0.4f),
             Clip("Jump", 0.5f), Clip("Land", 0.3f), Clip("Stuck", 1, WrapMode.Loop));
         Add<WolfSpriteAnimationEvent>(sprite);
+        Add<Animation>(sprite).AddClip(new AnimationClip { name = "WolfJumpIn", length = 1 }, "WolfJumpIn");
         ExSprite(wolf, "Shadow", 100, 20);
         Add<Health>(wolf).defaultNumber = 1;
         var data = Prefab(name + "Data");

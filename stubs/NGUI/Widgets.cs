@@ -60,7 +60,6 @@ public class UIWidget : MonoBehaviour
     }
 
     // Nothing is drawn, so there is nothing to rebuild.
-    public virtual void MarkAsChanged() { }
 
     // Snaps the local position to whole units; the scale is left alone (no sprite data to size from).
     public virtual void MakePixelPerfect()

@@ -25,8 +25,6 @@ namespace UnityEngine
         public int pixelWidth { get { return Mathf.RoundToInt(Screen.width * rect.width); } }
         public int pixelHeight { get { return Mathf.RoundToInt(Screen.height * rect.height); } }
         public float aspect { get { return (float)pixelWidth / pixelHeight; } }
-        public float nearClipPlane { get { return near; } }
-        public float farClipPlane { get { return far; } }
 
         float UnitsPerPixel { get { return 2f * orthographicSize / pixelHeight; } }
 
@@ -73,15 +71,6 @@ namespace UnityEngine
                 Vector3 s = transform.lossyScale;
                 return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
             }
-        }
-    }
-
-    public class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-        public override Bounds bounds
-        {
-            get { float d = 2f * radius * Mathf.Abs(transform.lossyScale.x); return new Bounds(transform.position, new Vector3(d, d, d)); }
         }
     }
 
@@ -156,7 +145,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; }
         public void SetColor(string property, Color value) { properties[property] = value; }
         public void SetFloat(string property, float value) { properties[property] = value; }
-        public float GetFloat(string property) { return properties.TryGetValue(property, out var v) ? (float)v : 0f; }
     }
 
     public class Mesh : Object
@@ -247,8 +235,6 @@ namespace UnityEngine
         }
         public void Stop() { startedAt = -1f; pausedAt = -1f; }
         public void Pause() { if (isPlaying) pausedAt = Time.time; }
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
     }
 
     // Emits while playing; particles live for startLifetime, and a non-looping system stops emitting after duration.
@@ -274,7 +260,6 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { return playedAt >= 0f && Time.time < EmitEnd; } }
-        public bool isStopped { get { return !isPlaying; } }
 
         public int particleCount
         {
@@ -318,6 +303,7 @@ namespace UnityEngine
         }
     }
 
+    [Serializable]
     public class AnimationState
     {
         public string name;
@@ -343,7 +329,7 @@ namespace UnityEngine
     // Legacy animation: clips of a length that play in game time.
     public class Animation : Behaviour
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        [SerializeField] List<AnimationState> states = new List<AnimationState>();
         float lastAdvance;
         public AnimationClip clip;
         public bool playAutomatically;

@@ -155,10 +155,6 @@ namespace UnityEngine
         {
             return PlayerLoop.AllGameObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return PlayerLoop.AllGameObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        }
 
         internal override void DestroyNow()
         {

@@ -11,8 +11,6 @@ namespace UnityEngine
         internal bool awoken, started;
         internal readonly List<Coroutine> routines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
         internal void Wake()
         {
             if (awoken) return;
@@ -58,18 +56,6 @@ namespace UnityEngine
             foreach (var c in routines.ToList()) c.Stop();
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Message(methodName);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

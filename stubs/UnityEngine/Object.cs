@@ -68,7 +68,6 @@ namespace UnityEngine
             return (Object[])arr;
         }
 
-        public static void DontDestroyOnLoad(Object obj) { }
     }
 
     public class Component : Object

@@ -169,8 +169,6 @@ namespace UnityEngine
             }
         }
 
-        public static void Reload() { values = null; }
-
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : defaultValue; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }

@@ -47,7 +47,6 @@ namespace UnityEngine
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return Children.Count; } }
-        public Transform GetChild(int index) { return Children[index]; }
 
         public Vector3 lossyScale
         {
@@ -83,9 +82,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
-
-        public void Translate(Vector3 delta) { localPosition += delta; }
-        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
 
         // A slash path of direct children.
         public Transform Find(string path)
