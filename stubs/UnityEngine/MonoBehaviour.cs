@@ -39,8 +39,13 @@ namespace UnityEngine
 
         Coroutine Begin(IEnumerator routine, string byName)
         {
+            if (destroyed || !gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because " + name + " is inactive");
+                return null;
+            }
             var c = new Coroutine(this, routine, byName);
-            if (destroyed || !gameObject.activeInHierarchy) { c.done = true; return c; }
+
             routines.Add(c);
             c.Step();
             return c;
@@ -73,7 +78,7 @@ namespace UnityEngine
         readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly string startedByName;
-        internal bool done;
+        internal bool done, finished;
         object waitingOn;
         float resumeAt;
         int yieldedFrame;
@@ -102,7 +107,7 @@ namespace UnityEngine
                 {
                     case WaitForSeconds _: return Time.time >= resumeAt;
                     case WWW w: return w.isDone;
-                    case Coroutine c: return c.done;
+                    case Coroutine c: return c.finished;
                     default: return Time.frameCount > yieldedFrame;
                 }
             }
@@ -126,7 +131,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     stack.Pop();
-                    if (stack.Count == 0) { Stop(); return; }
+                    if (stack.Count == 0) { finished = true; Stop(); return; }
                     continue;
                 }
                 object y = top.Current;
