@@ -50,7 +50,12 @@ public class Commands
     {
         var key = (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         Input.Press(key);
-        if (UICamera.selectedObject != null) UICamera.selectedObject.SendMessage("OnKey", key, SendMessageOptions.DontRequireReceiver);
+        // NGUI sends a key to the selected object; with none selected, to the UI objects that take input.
+        GameObject selected = UICamera.selectedObject;
+        if (selected != null && selected.activeInHierarchy) selected.SendMessage("OnKey", key, SendMessageOptions.DontRequireReceiver);
+        else
+            foreach (var c in GameRoot.UIRootMain.GetComponentsInChildren<Collider>().Where(c => c.enabled))
+                c.SendMessage("OnKey", key, SendMessageOptions.DontRequireReceiver);
         Frames(1);
         Input.Release(key);
         Frames(1);
