@@ -106,117 +106,12 @@ public class UIButton : UIButtonColor
     }
 }
 
-// Moves tweenTarget (this object if none) by hover / pressed from where it rests, at once.
-public class UIButtonOffset : MonoBehaviour
-{
-    public Transform tweenTarget;
-    public Vector3 hover = Vector3.zero;
-    public Vector3 pressed = new Vector3(2f, -2f, 0f);
-    public float duration = 0.2f;
+// NGUI's press effects on a button (offset, scale, sound): the game only turns them on and off.
+public class UIButtonOffset : MonoBehaviour { }
 
-    Vector3 mPos;
-    bool mStarted, mHighlighted;
+public class UIButtonScale : MonoBehaviour { }
 
-    void Init()
-    {
-        if (mStarted) return;
-        mStarted = true;
-        if (tweenTarget == null) tweenTarget = transform;
-        mPos = tweenTarget.localPosition;
-    }
-
-    void Start() { Init(); }
-
-    void OnDisable()
-    {
-        if (mStarted && tweenTarget != null) tweenTarget.localPosition = mPos;
-    }
-
-    void OnPress(bool isPressed)
-    {
-        if (!enabled) return;
-        Init();
-        tweenTarget.localPosition = isPressed ? mPos + pressed : (mHighlighted ? mPos + hover : mPos);
-    }
-
-    void OnHover(bool isOver)
-    {
-        if (!enabled) return;
-        Init();
-        tweenTarget.localPosition = isOver ? mPos + hover : mPos;
-        mHighlighted = isOver;
-    }
-}
-
-// Scales tweenTarget (this object if none) by hover / pressed from its resting scale, at once.
-public class UIButtonScale : MonoBehaviour
-{
-    public Transform tweenTarget;
-    public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
-    public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
-    public float duration = 0.2f;
-
-    Vector3 mScale;
-    bool mStarted, mHighlighted;
-
-    void Init()
-    {
-        if (mStarted) return;
-        mStarted = true;
-        if (tweenTarget == null) tweenTarget = transform;
-        mScale = tweenTarget.localScale;
-    }
-
-    void Start() { Init(); }
-
-    void OnDisable()
-    {
-        if (mStarted && tweenTarget != null) tweenTarget.localScale = mScale;
-    }
-
-    void OnPress(bool isPressed)
-    {
-        if (!enabled) return;
-        Init();
-        tweenTarget.localScale = isPressed ? Vector3.Scale(mScale, pressed) : (mHighlighted ? Vector3.Scale(mScale, hover) : mScale);
-    }
-
-    void OnHover(bool isOver)
-    {
-        if (!enabled) return;
-        Init();
-        tweenTarget.localScale = isOver ? Vector3.Scale(mScale, hover) : mScale;
-        mHighlighted = isOver;
-    }
-}
-
-// Plays its clip (through NGUITools.PlaySound) on its trigger.
-public class UIButtonSound : MonoBehaviour
-{
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease }
-
-    public AudioClip audioClip;
-    public Trigger trigger = Trigger.OnClick;
-    public float volume = 1f;
-    public float pitch = 1f;
-
-    void OnHover(bool isOver)
-    {
-        if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)))
-            NGUITools.PlaySound(audioClip, volume, pitch);
-    }
-
-    void OnPress(bool isPressed)
-    {
-        if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease)))
-            NGUITools.PlaySound(audioClip, volume, pitch);
-    }
-
-    void OnClick()
-    {
-        if (enabled && trigger == Trigger.OnClick) NGUITools.PlaySound(audioClip, volume, pitch);
-    }
-}
+public class UIButtonSound : MonoBehaviour { }
 
 // Swaps the target sprite's name: pressedSprite while pressed, hoverSprite while hovered, else normalSprite.
 public class UIImageButton : MonoBehaviour
