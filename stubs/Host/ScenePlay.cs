@@ -194,6 +194,11 @@ public static partial class Scene
         player.enemyDangerDistancePctInsanity = 0.3f;
         player.roundMultiplierCap = 10;
         player.killTextPrefab = KillTextPrefab();
+        player.pocketwatchEffect = PocketwatchEffect(go);
+        player.gustOfWindEffect = GustOfWindEffect(go);
+        player.entanglingRootsEffect = EntanglingRootsEffect(go);
+        player.shieldEffect = ShieldEffect(go);
+        player.rainbowBeamEffect = RainbowBeamEffect(go);
         Wire(player);
     }
 

@@ -84,6 +84,7 @@ public static class Show
             Console.WriteLine("  creature " + Utilities.RemoveCloneSuffix(c.transform.parent.name) + " " + typeof(Creature).GetProperty("CurrentBehavior", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c));
         foreach (ItemBase item in UnityEngine.Object.FindObjectsOfType(typeof(ItemBase)))
         {
+            if (item.gathered) continue;
             Vector3 p = cam.WorldToScreenPoint(item.transform.position);
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  item {0} at screen ({1:F0}, {2:F0})", item.GetType().Name, p.x, p.y));
         }
