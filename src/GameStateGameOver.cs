@@ -276,18 +276,15 @@ public class GameStateGameOver : GameStateBase
                     label.text = "Good try!\nMaybe play the tutorial?";
 
                 // With no score the play-again button is rewired to open the tutorial and
-                // relabelled to match.
-                if (GameRoot.PlayerMain.Score <= 0)
+                // relabelled to match; with a score it plays again.
+                UnityEngine.Transform playAgainButton = Utilities.FindInChildren(gameOverController.transform, "PlayAgainButton");
+                if (playAgainButton != null)
                 {
-                    UnityEngine.Transform playAgainButton = Utilities.FindInChildren(gameOverController.transform, "PlayAgainButton");
-                    if (playAgainButton != null)
-                    {
-                        UIButtonMessage buttonMessage = playAgainButton.GetComponentInChildren<UIButtonMessage>();
-                        buttonMessage.functionName = "PlayTutorial";
+                    UIButtonMessage buttonMessage = playAgainButton.GetComponentInChildren<UIButtonMessage>();
+                    buttonMessage.functionName = GameRoot.PlayerMain.Score <= 0 ? "PlayTutorial" : "PlayAgain";
 
-                        UILabel buttonLabel = playAgainButton.GetComponentInChildren<UILabel>();
-                        buttonLabel.text = "TUTORIAL";
-                    }
+                    UILabel buttonLabel = playAgainButton.GetComponentInChildren<UILabel>();
+                    buttonLabel.text = GameRoot.PlayerMain.Score <= 0 ? "TUTORIAL" : "PLAY AGAIN";
                 }
 			}
         }

@@ -55,6 +55,7 @@ public class GameStateHowToPlay : GameStatePlay
 	{
 		base.OnActiveEnd ();
 		StopCoroutine("SpawnCoroutine");
+		GameRoot.HUD.scoreLabel.cachedTransform.parent.parent.gameObject.SetActive (true);
 		spawningDone = false;
 	}
 	private IEnumerator SpawnCoroutine()
@@ -66,7 +67,7 @@ public class GameStateHowToPlay : GameStatePlay
 		}
 
 		// Hides the grandparent of the score label, which holds the score display, during the
-		// first tutorial phase; it is shown again later through HUDElement.Score.
+		// tutorial; OnActiveEnd shows it again.
 		GameRoot.HUD.scoreLabel.cachedTransform.parent.parent.gameObject.SetActive (false);
 
 		//spawn 2-3 wolves that are the same color

@@ -172,6 +172,8 @@ public class NextRoundController : MonoBehaviour
     public void HideAll()
     {
         roundCompleteLabel.SetActive(false);
+        bonusRoot.SetActive(false);
+        nextRoundButton.transform.parent.parent.gameObject.SetActive(false);
     }
 
     public bool exiting { get; private set; }

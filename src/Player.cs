@@ -229,8 +229,9 @@ public class Player : Entity
 		//- remove the current item, if any
 		if ( activeItem != null ) 
 		{ 
-			// A shield item survives a round reset. Only a full reset with resetScore removes it.
-			if ( activeItem.itemType != ItemType.Shield || resetScore == true ) 
+			// A shield item, and an item with uses left (a wand with charges), survives a round
+			// reset. Only a full reset with resetScore removes it.
+			if ( ( activeItem.itemType != ItemType.Shield && activeItem.WasUsed ) || resetScore == true ) 
 			{
 				Destroy( activeItem.gameObject ); 
 				activeItem = null;

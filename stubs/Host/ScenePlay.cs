@@ -72,6 +72,7 @@ public static partial class Scene
         hud.multiplierText.undulatePeriod = 1;
         hud.multiplierText.undulateScaleFactor = 1.1f;
         hud.multiplierText.colors = new[] { Color.white, Color.yellow };
+        hud.multiplierText.colorCyclePeriod = 1;
         hud.comboLabel = Label(scoreRoot, "ComboLabel", "", 0, -50);
         hud.scoreEndPoints = new List<Transform> { Child(scoreRoot, "ScoreEnd").transform };
 
@@ -249,6 +250,9 @@ public static partial class Scene
         data.AddComponent(typeof(Enemy).Assembly.GetType("EnemyData"));
         var enemy = (Enemy)wolf.AddComponent(type);
         enemy.enemyDataPrefab = data;
+        // Knock backs in the play area's units (the sheep stands about 970 units from where wolves enter).
+        enemy.normalKnockbackCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.4f, 40));
+        enemy.lightningKnockbackCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.4f, 0), new Keyframe(0.8f, 40));
         enemy.biteSource = Add<AudioSource>(wolf);
         enemy.deathSource = Add<AudioSource>(wolf);
         return wolf;

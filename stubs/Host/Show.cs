@@ -59,14 +59,15 @@ public static class Show
     static void PrintPlay()
     {
         Player player = GameRoot.PlayerMain;
-        if (player == null || !GameRoot.IsRealGameActive()) return;
+        if (player == null || !(GameRoot.IsRealGameActive() || GameStateManager.IsActive(eGameStateType.HowToPlay)
+            || GameStateManager.IsActive(eGameStateType.Practice))) return;
         object score = Private(player, "scoreState");
         var inventory = ((IDictionary<ItemType, List<ItemBase>>)Private(player, "itemTypeToInventoryMap")).Where(p => p.Value.Count > 0);
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "player: colour {0}  health {1}  score {2}  kills {3}  round {4}  streak {5}  multiplier x{6}  item {7}  inventory [{8}]",
             ColorName(player.TrueColor), player.health.number, player.Score, player.Kills, GameRoot.EnemySpawnerMain.roundNumber,
             score.GetType().GetField("streakCount").GetValue(score), score.GetType().GetField("streakMultiplier").GetValue(score),
-            player.activeItem != null ? player.activeItem.GetType().Name : "none",
+            (player.activeItem != null ? player.activeItem.GetType().Name : "none") + (player.IsShielded ? " (shielded)" : ""),
             string.Join(", ", inventory.Select(p => p.Key + " x" + p.Value.Count))));
         Camera cam = GameRoot.CameraMain;
         float playWidth = cam.orthographicSize * 2f * cam.aspect;

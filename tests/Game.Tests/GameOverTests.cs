@@ -26,10 +26,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EasyModeEndsOnItsOwnPanel()
+        public void EasyModeEndsOnItsOwnPanelWhereOnlyAGameWithoutPointsOffersTheTutorial()
         {
             using var host = new HostRun();
-            string output = host.Play(HostRun.StartGame("SwatchEasy", "wait 40", "show"));
+            string output = host.Play(HostRun.StartGame("SwatchEasy", "wait 40", "show",
+                "click UIRoot/PanelGameOverEasy/ButtonRoot/MainMenuButton", "wait 3", "click PlayButton", "wait 2", "click SwatchEasy",
+                "wait 3", "key Alpha3", "key Space", "wait 40", "show"));
 
             string screen = HostRun.Screen(output, 0);
             Assert.Contains("states: Easy > GameOver", screen);
@@ -37,6 +39,9 @@ namespace Game.Tests
             Assert.Contains("Good try!", screen);
             Assert.Contains("PlayAgainButton/Label: \"TUTORIAL\"", screen);
             Assert.DoesNotContain("PanelNameEntry", screen);
+            string again = HostRun.Screen(output, 1);
+            Assert.Contains("You got 5 points!", again);
+            Assert.Contains("PlayAgainButton/Label: \"PLAY AGAIN\"", again);
         }
     }
 }

@@ -55,19 +55,36 @@ namespace Game.Tests
             return start;
         }
 
-        // Mixes the colour of the nearest wolf with the number keys (1-3 red, 4-6 green, 7-9 blue: none, half, full) and fires.
+        // Mixes the colour of the nearest wolf with the number keys (1-3 red, 4-6 green, 7-9 blue: none, half, full), fires
+        // and returns the screen after the shot.
         public string ShootNearest()
         {
             string screen = Send("show");
             var nearest = System.Text.RegularExpressions.Regex.Matches(screen, @"wolf (?<name>[A-Za-z ]+?)(?: \(\+[^)]*\))? at (?<d>-?\d+)%")
                 .OrderBy(m => int.Parse(m.Groups["d"].Value)).FirstOrDefault();
-            if (nearest == null) { Send("wait 0.5"); return screen; }
+            if (nearest == null) return Send("wait 0.5") + Send("show");
             var map = (ColorMap)UnityEngine.Resources.Load("ColorMap");
             UnityEngine.Color color = map.FindColorPairByName(nearest.Groups["name"].Value).input;
             for (int channel = 0; channel < 3; channel++)
                 if (color[channel] > 0) Send("key Alpha" + (1 + 3 * channel + (color[channel] >= 1 ? 2 : 1)));
             Send("key Space");
             Send("wait 1.6");
+            return Send("show");
+        }
+
+        // Shoots until a screen shows the text (or the shots run out) and returns that screen.
+        public string ShootUntil(string text, int shots = 40)
+        {
+            string screen = "";
+            for (int shot = 0; shot < shots && !screen.Contains(text); shot++) screen = ShootNearest();
+            return screen;
+        }
+
+        // Waits a second at a time until a screen shows the text (or the seconds run out) and returns that screen.
+        public string WaitFor(string text, int seconds = 20)
+        {
+            string screen = "";
+            for (int second = 0; second < seconds && !screen.Contains(text); second++) screen = Send("wait 1") + Send("show");
             return screen;
         }
 

@@ -24,22 +24,33 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClearingTheEncounterCompletesTheRoundAndTheNextRoundGoesOn()
+        public void ClearingTheEncounterCompletesTheRoundAndTheNextRoundsSequencePaysBeforeItsButton()
         {
             using var host = new HostRun();
             host.Start();
             foreach (string line in HostRun.StartGame("SwatchHard", "wait 3")) host.Send(line);
-            string screen = "";
-            for (int shot = 0; shot < 40 && !screen.Contains("ROUND 1 COMPLETE"); shot++) screen = host.ShootNearest();
+            string screen = host.ShootUntil("ROUND 1 COMPLETE");
 
             Assert.True(screen.Contains("states: Insanity > SwitchBackgrounds > NextRound"), screen);
-            for (int second = 0; second < 20 && !screen.Contains("NextRoundButton/Label"); second++) screen = host.Send("wait 1") + host.Send("show");
+            screen = host.WaitFor("NextRoundButton/Label");
             Assert.Contains("RoundBonusPointsLabel: \"+", screen);
             host.Send("click NextRoundButton");
             host.Send("wait 4");
             screen = host.Send("show");
             Assert.True(screen.Contains("states: Insanity  (focused: Insanity)"), screen);
             Assert.Contains("round 2", screen);
+
+            // Round 2's sequence starts without round 1's bonus and button, and pays before NEXT ROUND shows.
+            screen = host.ShootUntil("ROUND 2 COMPLETE");
+            Assert.DoesNotContain("NextRoundButton", screen);
+            Assert.DoesNotContain("BonusPointsLabel", screen);
+            string next = host.WaitFor("NextRoundButton/Label");
+            Assert.True(Score(next) > Score(screen), next);
+        }
+
+        static int Score(string screen)
+        {
+            return int.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"  score (\d+)").Groups[1].Value);
         }
     }
 }
