@@ -1,11 +1,9 @@
-// Stand-in for the Playtomic SDK: leaderboard listing over HTTP from the services stand-in (GAME_SERVICES_URL).
+// Stand-in for the Playtomic SDK: leaderboard listing over the engine's WWW from the services stand-in (GAME_SERVICES_URL).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Net.Http;
 using System.Text.Json;
-using System.Threading.Tasks;
 
 public class PlayerScore
 {
@@ -24,7 +22,6 @@ public class Playtomic_Response
 
 public static class Playtomic
 {
-    static readonly HttpClient http = new HttpClient();
     static readonly Dictionary<string, Playtomic_Response> responses = new Dictionary<string, Playtomic_Response>();
     static bool initialized = false;
     static int gameId;
@@ -69,9 +66,9 @@ public static class Playtomic
                 + "&highest=" + (highest ? "true" : "false")
                 + "&mode=" + Uri.EscapeDataString(mode ?? string.Empty)
                 + "&page=" + page + "&perpage=" + perpage;
-            Task<string> request = http.GetStringAsync(url);
-            while (!request.IsCompleted) yield return null;
-            responses["List"] = request.IsCompletedSuccessfully ? Read(request.Result) : new Playtomic_Response { ErrorCode = 1 };
+            var request = new UnityEngine.WWW(url);
+            while (!request.isDone) yield return null;
+            responses["List"] = string.IsNullOrEmpty(request.error) ? Read(request.text) : new Playtomic_Response { ErrorCode = 1 };
         }
 
         static Playtomic_Response Read(string json)

@@ -43,8 +43,11 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy; }
 
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
         public static void RunFrame()
         {
+            long frameStart = clock.ElapsedTicks;
             Time.Advance(FrameTime);
 
             var snapshot = behaviours.ToList();
@@ -65,6 +68,10 @@ namespace UnityEngine
                 if (d.obj) d.obj.DestroyNow();
             }
             Input.EndFrame();
+
+            // While a web request is in flight the frame lasts its real 1/60 s, so a wait covers the request's life too.
+            long frameTicks = (long)(FrameTime * System.Diagnostics.Stopwatch.Frequency);
+            while (WWW.AnyInFlight && clock.ElapsedTicks - frameStart < frameTicks) System.Threading.Thread.Sleep(1);
         }
 
         // Sends an application message (OnApplicationQuit, OnApplicationPause, OnApplicationFocus) to every script.
