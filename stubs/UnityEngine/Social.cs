@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Social API: a plain local platform whose achievements and scores live in a file.
+// Stand-in for the Unity engine's Social API: a plain local platform with the game's configured achievements, whose progress and scores live in a file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +50,19 @@ namespace UnityEngine.SocialPlatforms
         }
 
         internal void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(this)); }
+
+        // The achievement ids set up for the game on the platform: SocialPlatform.json beside the build.
+        internal static string[] ConfiguredAchievements()
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "SocialPlatform.json");
+            return File.Exists(path) ? JsonSerializer.Deserialize<string[]>(File.ReadAllText(path)) : new string[0];
+        }
+
+        // Each configured achievement at its progress (0 when none).
+        internal IAchievement[] AchievementList()
+        {
+            return ConfiguredAchievements().Select(id => (IAchievement)new Achievement(id, Achievements.TryGetValue(id, out double p) ? p : 0)).ToArray();
+        }
     }
 
     internal class LocalUser : ILocalUser
@@ -118,11 +131,13 @@ namespace UnityEngine
 
         public static void LoadAchievements(Action<IAchievement[]> callback)
         {
-            callback(LocalPlatformData.Load().Achievements.Select(a => (IAchievement)new Achievement(a.Key, a.Value)).ToArray());
+            callback(LocalPlatformData.Load().AchievementList());
         }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
+            // The platform takes progress only for the achievements set up for the game.
+            if (!LocalPlatformData.ConfiguredAchievements().Contains(achievementID)) { if (callback != null) callback(false); return; }
             var data = LocalPlatformData.Load();
             data.Achievements.TryGetValue(achievementID, out double before);
             data.Achievements[achievementID] = Math.Max(before, progress);
@@ -142,7 +157,7 @@ namespace UnityEngine
 
         public static void ShowAchievementsUI()
         {
-            foreach (var a in LocalPlatformData.Load().Achievements) Console.WriteLine("[Achievement] " + a.Key + " " + a.Value + "%");
+            foreach (var a in LocalPlatformData.Load().AchievementList()) Console.WriteLine("[Achievement] " + a.id + " " + a.percentCompleted + "%");
         }
 
         public static void ShowLeaderboardUI()
