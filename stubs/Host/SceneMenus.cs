@@ -38,6 +38,7 @@ public static partial class Scene
         BuildBackgrounds(Add<BackgroundManager>(gameRoot));
         BuildCreatures(Add<CreatureManager>(gameRoot));
         Add<GameStateManager>(gameRoot).initialGameStateStack = new List<eGameStateType> { eGameStateType.Title };
+        Add<ScoreMigration>(gameRoot);
     }
 
     static void BuildUI()
