@@ -10,7 +10,10 @@ namespace Game.Tests
     {
         public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-        public HostRun() { Directory.CreateDirectory(DataDir); }
+        // servicesUrl: run online, with the game's services at that address.
+        readonly string servicesUrl;
+
+        public HostRun(string servicesUrl = null) { this.servicesUrl = servicesUrl; Directory.CreateDirectory(DataDir); }
 
         Process live;
 
@@ -50,7 +53,8 @@ namespace Game.Tests
                 UseShellExecute = false,
             };
             start.Environment["GAME_RANDOM_SEED"] = "1";
-            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--offline", "--data", DataDir, script })
+            if (servicesUrl != null) start.Environment["GAME_SERVICES_URL"] = servicesUrl;
+            foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), servicesUrl == null ? "--offline" : null, "--data", DataDir, script })
                 if (arg != null) start.ArgumentList.Add(arg);
             return start;
         }
