@@ -31,9 +31,13 @@ public class Commands
                 default: Console.WriteLine("Unknown command: " + words[0]); break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is CommandException || e is OverflowException)
+        catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is CommandException || e is OverflowException || e is InvalidCastException)
         {
             Console.WriteLine("Error: " + e.Message);
+        }
+        catch (TargetInvocationException e)
+        {
+            Debug.LogException(e.InnerException);
         }
     }
 
@@ -161,7 +165,8 @@ public class Commands
         int at = 1;
         if (words.Length > 2 && words[2].Contains(".") && !words[1].EndsWith(")"))
         {
-            try { target = Find(words[1]); at = 2; } catch (CommandException) { target = null; }
+            // A first word that is no TYPE.METHOD names an object, whether or not it is found.
+            try { target = Find(words[1]); at = 2; } catch (CommandException) when (words[1].Contains(".") && !words[1].Contains("/")) { target = null; }
         }
         string[] member = words[at].Split('.');
         Type type = TypeNamed(member[0]);
