@@ -23,8 +23,10 @@ public class Commands
                 case "release": Press(Find(rest), false); break;
                 case "tap": Tap(new Vector2(Number(words[1]), Number(words[2]))); break;
                 case "tapat": Tap(ScreenPoint(Find(rest))); break;
+                case "touches": Tap(Enumerable.Range(0, words.Length / 2).Select(i => new Vector2(Number(words[1 + 2 * i]), Number(words[2 + 2 * i]))).ToArray()); break;
                 case "slide": Component<UISlider>(Find(words[1])).sliderValue = Number(words[2]); Frames(1); break;
                 case "type": Component<UIInput>(Find(words[1])).text = rest.Substring(words[1].Length).Trim(); Frames(1); break;
+                case "guislide": GuiSlide(Number(words[1])); break;
                 case "call": Call(words); break;
                 case "set": Set(words, rest); break;
                 case "show": Show.Print(); break;
@@ -98,15 +100,27 @@ public class Commands
         if (go.collider != null && !go.collider.enabled) throw new CommandException(Show.PathOf(go) + " does not take clicks now (collider off)");
     }
 
-    static void Tap(Vector2 point)
+    // Touches held for a frame at screen points; the first is also the mouse, as on a touch screen.
+    static void Tap(params Vector2[] points)
     {
-        Input.SetTouches(point);
+        if (points.Length == 0) throw new CommandException("No screen point given");
+        Input.SetTouches(points);
         Input.SetMouseButton(true);
-        Input.mousePosition = point;
+        Input.mousePosition = points[0];
         Frames(1);
         Input.SetTouches();
         Input.SetMouseButton(false);
         Frames(1);
+    }
+
+    // Drags the slider a script's OnGUI draws (the debug panel's start-round slider) to a value.
+    static void GuiSlide(float value)
+    {
+        GUI.SliderValue = value;
+        Frames(1);
+        if (GUI.SliderValue == null) return;
+        GUI.SliderValue = null;
+        throw new CommandException("No GUI slider is shown");
     }
 
     static Vector2 ScreenPoint(GameObject go)

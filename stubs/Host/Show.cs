@@ -35,6 +35,7 @@ public static class Show
         foreach (var label in GameRoot.UIRootMain.GetComponentsInChildren<UILabel>())
             if (!string.IsNullOrEmpty(label.text) && label.enabled)
                 Console.WriteLine("  " + PathOf(label.gameObject) + ": \"" + label.text.Replace("\n", "\\n") + "\"");
+        foreach (var drawn in GUI.Drawn) Console.WriteLine("  GUI " + drawn);
         PrintPlay();
         foreach (var url in Application.OpenedURLs) Console.WriteLine("opened URL: " + url);
         Application.OpenedURLs.Clear();

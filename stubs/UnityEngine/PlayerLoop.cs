@@ -1,4 +1,4 @@
-// Stand-in for the Unity player's frame loop: Start, Update, coroutines, LateUpdate, end-of-frame destroys.
+// Stand-in for the Unity player's frame loop: Start, Update, coroutines, LateUpdate, OnGUI, end-of-frame destroys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,6 +56,9 @@ namespace UnityEngine
                 if (!c.WaitsForEndOfFrame && c.Ready) c.Step();
             foreach (var mb in snapshot)
                 if (mb.started && Runs(mb)) mb.Message("LateUpdate");
+            GUI.Drawn.Clear();
+            foreach (var mb in snapshot)
+                if (mb.started && Runs(mb)) mb.Message("OnGUI");
             foreach (var c in behaviours.SelectMany(mb => mb.routines).ToList())
                 if (c.WaitsForEndOfFrame && c.Ready) c.Step();
 

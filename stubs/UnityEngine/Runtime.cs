@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's runtime services: Time, Input, Application, Screen, Debug, PlayerPrefs, attributes.
+// Stand-in for the Unity engine's runtime services: Time, Input, Application, Screen, Debug, PlayerPrefs, GUI, attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -187,10 +187,22 @@ namespace UnityEngine
         public static void Save() { File.WriteAllText(FilePath, System.Text.Json.JsonSerializer.Serialize(Values)); }
     }
 
+    // Immediate-mode GUI: what the scripts' OnGUI drew this frame is kept as text; the host can move the slider.
     public static class GUI
     {
-        public static void Label(Rect position, string text) { }
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
+        public static readonly List<string> Drawn = new List<string>();
+
+        // Set by the host: the value the next slider drawn is dragged to.
+        public static float? SliderValue;
+
+        public static void Label(Rect position, string text) { Drawn.Add("label \"" + text + "\""); }
+
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+        {
+            if (SliderValue.HasValue) { value = Mathf.Clamp(SliderValue.Value, leftValue, rightValue); SliderValue = null; }
+            Drawn.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "slider {0:0.##} ({1:0.##} to {2:0.##})", value, leftValue, rightValue));
+            return value;
+        }
     }
 
     public static class Gizmos
