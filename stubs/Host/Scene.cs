@@ -18,6 +18,7 @@ public static partial class Scene
         BuildWorld();
         BuildUI();
         BuildPlay();
+        BuildDebug();
         // As the scene is loaded, no serialized curve, list or [Serializable] options field is left null.
         foreach (var go in PlayerLoop.AllGameObjects())
             foreach (var c in go.GetComponents<MonoBehaviour>()) Fill(c, 0, false);
