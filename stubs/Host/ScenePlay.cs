@@ -100,6 +100,7 @@ public static partial class Scene
         var sheepButton = Add<SheepButtonController>(sheep);
         sheepButton.imageButton = Add<UIImageButton>(sheep);
         sheepButton.imageButton.target = Sprite(sheep, "Sprite");
+        Add<RestartButtonController>(Button(panel, "RestartButton", null, null, null, 450, -300));
         Wire(hud);
 
         BuildPause(panel);
@@ -259,10 +260,15 @@ public static partial class Scene
         var panel = Panel("PanelPause");
         var pause = Add<PauseController>(panel);
         pause.pauseButton = Add<UIButtonDelegate>(Button(playPanel, "PauseButton", null, null, null, 550, -300));
-        pause.continueButton = Add<UIButtonDelegate>(Button(panel, "ContinueButton", null, null, "CONTINUE", 0, 60));
-        pause.mainMenuButton = Add<UIButtonDelegate>(Button(panel, "MainMenuButton", null, null, "MAIN MENU", 0, -60));
+        var pausedRoot = Child(panel, "PausedRoot");
+        pause.continueButton = Add<UIButtonDelegate>(Button(pausedRoot, "ContinueButton", null, null, "CONTINUE", 0, 60));
+        pause.mainMenuButton = Add<UIButtonDelegate>(Button(pausedRoot, "MainMenuButton", null, null, "MAIN MENU", 0, -60));
         pause.volumeButton = Button(panel, "VolumeButton", null, null, null, 400, -300);
-        pause.whenPausedAnchors = new GameObject[0];
+        var sound = Add<SoundController>(pause.volumeButton);
+        sound.on = Sprite(pause.volumeButton, "On");
+        sound.off = Sprite(pause.volumeButton, "Off");
+        pause.whenPausedAnchors = new[] { pausedRoot };
+        pause.vignetteController = uiRoot.transform.Find("PanelVignette").GetComponent<VignetteController>();
     }
 
     static GameObject BackgroundProps(BackgroundManager.eBackground type)

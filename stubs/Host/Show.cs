@@ -29,7 +29,8 @@ public static class Show
         Camera cam = GameRoot.CameraMain;
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera: ({0:F0}, {1:F0}) size {2:F0}",
             cam.transform.position.x, cam.transform.position.y, cam.orthographicSize));
-        Console.WriteLine("background: " + Private(GameRoot.BackgroundManager, "currentBackground") + "  music: " + GameRoot.Music.CurrentCategory);
+        Console.WriteLine("background: " + Private(GameRoot.BackgroundManager, "currentBackground") + "  music: " + GameRoot.Music.CurrentCategory
+            + "  sound: " + (AudioListener.volume > 0f ? "on" : "off"));
         var panels = GameRoot.UIRootMain.GetComponentsInChildren<UIPanel>().Select(p => p.name).Distinct();
         Console.WriteLine("panels: " + string.Join(", ", panels));
         foreach (var label in GameRoot.UIRootMain.GetComponentsInChildren<UILabel>())
