@@ -46,7 +46,14 @@ public static partial class Scene
         Add<UIRoot>(uiRoot).manualHeight = 720;
         var uiCamera = Child(uiRoot, "Camera");
         Add<Camera>(uiCamera).orthographicSize = 1;
-        Add<UICamera>(uiCamera);
+        var scaling = Add<ScalingEnforcer>(uiCamera);
+        scaling.exCamera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<exSpriteMng>();
+        // The lower-left corner of the 1520 units wide view ScalingEnforcer frames (507 high at 960 x 640) around the camera.
+        scaling.exGameView = Child(null, "GameView", -760, -507);
+        scaling.uiRoot = uiRoot.GetComponent<UIRoot>();
+        scaling.uiCamera = Add<UICamera>(uiCamera);
+        scaling.relativeToUITransform = uiRoot.transform;
+        scaling.minimumUIHeight = 720;
 
         dynamicUI = Child(uiRoot, "DynamicUI");
         dynamicUI.tag = "DynamicUI";
@@ -96,6 +103,13 @@ public static partial class Scene
         menu.soundController = Add<SoundController>(sound);
         menu.soundController.on = Sprite(sound, "On");
         menu.soundController.off = Sprite(sound, "Off");
+        var info = Child(panel, "InfoRoot", 0, -250);
+        Add<UIHideOnAwake>(info);
+        Add<LinkButton>(Button(info, "LinkButton", null, null, "WEBSITE", -120, 0)).url = "https://example.com/game";
+        var close = Add<UIButtonActivate>(Button(info, "CloseButton", null, null, "CLOSE", 120, 0));
+        close.target = info;
+        close.state = false;
+        Add<UIButtonActivate>(Button(menu.socialRoot, "InfoButton", null, null, "INFO", -500, 0)).target = info;
     }
 
     static void BuildChallengeOptions(VignetteController vignette)

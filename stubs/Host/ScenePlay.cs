@@ -129,10 +129,13 @@ public static partial class Scene
         next.nextRoundSound.clip = new AudioClip { name = "NextRound" };
     }
 
-    static UISlider Slider(GameObject parent, string name, Color color, float x)
+    static UISlider Slider(GameObject parent, string name, Color color, string labelFormat, float x)
     {
         var go = Child(parent, name, x, 80);
         var slider = Add<UISlider>(go);
+        var label = Label(go, "Label", "", 0, 40).gameObject;
+        Add<SliderLabel>(label).labelFormat = labelFormat;
+        slider.eventReceiver = label;
         slider.foreground = Sprite(go, "Foreground").transform;
         slider.thumb = Sprite(go, "Thumb").transform;
         Add<UIButtonColor>(slider.thumb.gameObject);
@@ -161,9 +164,9 @@ public static partial class Scene
         var player = Add<Player>(go);
 
         var colorButtons = hud.transform.Find("ColorButtons").gameObject;
-        player.SliderR = Slider(colorButtons, "SliderR", Color.red, -200);
-        player.SliderG = Slider(colorButtons, "SliderG", Color.green, 0);
-        player.SliderB = Slider(colorButtons, "SliderB", Color.blue, 200);
+        player.SliderR = Slider(colorButtons, "SliderR", Color.red, "Red %c", -200);
+        player.SliderG = Slider(colorButtons, "SliderG", Color.green, "Green %c", 0);
+        player.SliderB = Slider(colorButtons, "SliderB", Color.blue, "Blue %c", 200);
         player.ButtonR = ColorButton(colorButtons, "ButtonR", -200);
         player.ButtonG = ColorButton(colorButtons, "ButtonG", 0);
         player.ButtonB = ColorButton(colorButtons, "ButtonB", 200);
@@ -276,6 +279,13 @@ public static partial class Scene
         var props = Prefab(type + "Props");
         Add<LandingPoint>(Child(props, "LandingPoint", 300, -100)).startingPoint = true;
         Add<LandingPoint>(Child(props, "CheeringPoint", -200, -100)).cheeringOnly = true;
+        if (type == BackgroundManager.eBackground.Field)
+        {
+            // Starts off screen to the left and crosses the menu's background each time the props are made.
+            var cloud = Child(props, "Cloud", -1350, 150);
+            ExSprite(cloud, 200, 100);
+            Add<RandomScreenTransit>(cloud);
+        }
         return props;
     }
 

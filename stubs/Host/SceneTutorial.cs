@@ -25,6 +25,8 @@ public static partial class Scene
         how.colorSumController = ColorSum(how.newColorRoot, 0, 60);
         how.explanationRoot = Child(how.instructionsRoot, "ExplanationRoot");
         how.explanationLabel = Label(how.explanationRoot, "ExplanationLabel", "");
+        Add<LabelBackgroundController>(how.explanationRoot);
+        Add<UISlicedSprite>(Child(how.explanationRoot, "LabelBackground"));
 
         how.swatchPosGame = Child(panel, "SwatchPosGame", -150, 150).transform;
         how.swatchPosTutorial = Child(panel, "SwatchPosTutorial", -150, 180).transform;

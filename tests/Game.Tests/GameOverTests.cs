@@ -10,16 +10,16 @@ namespace Game.Tests
         {
             using var host = new HostRun();
             string output = host.Play(HostRun.StartGame("SwatchHard",
-                "wait 3.5", "key Alpha9", "key Space", "wait 25", "show",
+                "wait 3.5", "key Alpha8", "key Space", "wait 25", "show",
                 "type NameInput Eve", "wait 1", "click SubmitButton", "wait 3", "show", "click ChallengeButton", "wait 1", "show"));
 
             string entry = HostRun.Screen(output, 0);
             Assert.Contains("states: Insanity > GameOver", entry);
-            Assert.Contains("ScoreLabel: \"You got 16 points!\"", entry);
-            Assert.Contains("ReportLabel: \"Kills 1 - Round 0 - Longest Streak 1\"", entry);
+            Assert.Contains("ScoreLabel: \"You got 64 points!\"", entry);
+            Assert.Contains("ReportLabel: \"Kills 2 - Round 0 - Longest Streak 1\"", entry);
             string board = HostRun.Screen(output, 1);
             Assert.Contains("LocalGrid/Score_01/Name: \"1: Eve\"", board);
-            Assert.Contains("LocalGrid/Score_01/Score: \"16\"", board);
+            Assert.Contains("LocalGrid/Score_01/Score: \"64\"", board);
             Assert.DoesNotContain("Score_01", HostRun.Screen(output, 2));
             Assert.Contains("Eve", File.ReadAllText(Path.Combine(host.DataDir, "Community.xml")));
             Assert.Contains("\"LastEnteredName\":\"Eve\"", File.ReadAllText(Path.Combine(host.DataDir, "PlayerPrefs.json")));

@@ -9,17 +9,17 @@ namespace Game.Tests
         {
             using var host = new HostRun();
             string output = host.Play(HostRun.StartGame("SwatchHard",
-                "wait 3.5", "show", "key Alpha9", "key Space", "wait 1.5", "show",
-                "key Alpha6", "key Space", "wait 1.5", "show", "key Alpha6", "key Space", "wait 1.5", "show"));
+                "wait 3.5", "show", "key Alpha8", "key Space", "wait 1.5", "show",
+                "key Alpha9", "key Space", "wait 1.5", "show", "key Alpha6", "key Space", "wait 1.5", "show"));
 
-            Assert.Contains("wolf Blue at", HostRun.Screen(output, 0));
+            Assert.Contains("wolf Dark Blue at", HostRun.Screen(output, 0));
             Assert.Contains("camera: (0, 0) size 360", HostRun.Screen(output, 0));
             Assert.Contains("background: War  music: GamePlay", HostRun.Screen(output, 0));
             string afterKill = HostRun.Screen(output, 1);
-            Assert.Contains("colour Black  health 1  score 16  kills 1  round 1  streak 1  multiplier x2", afterKill);
-            Assert.DoesNotContain("wolf Blue at", afterKill);
-            Assert.Contains("score 144  kills 3  round 1  streak 2  multiplier x3", HostRun.Screen(output, 2));
-            Assert.Contains("score 144  kills 3  round 1  streak 0  multiplier x1", HostRun.Screen(output, 3));
+            Assert.Contains("colour Black  health 1  score 64  kills 2  round 1  streak 1  multiplier x2", afterKill);
+            Assert.DoesNotContain("wolf Dark Blue at", afterKill);
+            Assert.Contains("score 96  kills 3  round 1  streak 2  multiplier x3", HostRun.Screen(output, 2));
+            Assert.Contains("score 96  kills 3  round 1  streak 0  multiplier x1", HostRun.Screen(output, 3));
             Assert.DoesNotContain("[Exception]", output);
         }
 
