@@ -54,6 +54,7 @@ public static partial class Scene
         scaling.uiCamera = Add<UICamera>(uiCamera);
         scaling.relativeToUITransform = uiRoot.transform;
         scaling.minimumUIHeight = 720;
+        Add<Localization>(uiRoot).languages = new[] { Asset<TextAsset>("English"), Asset<TextAsset>("French") };
 
         dynamicUI = Child(uiRoot, "DynamicUI");
         dynamicUI.tag = "DynamicUI";
@@ -103,6 +104,9 @@ public static partial class Scene
         menu.soundController = Add<SoundController>(sound);
         menu.soundController.on = Sprite(sound, "On");
         menu.soundController.off = Sprite(sound, "Off");
+        var language = Button(menu.socialRoot, "LanguagePopup", null, null, null, -250, 0);
+        Add<UIPopupList>(language).textLabel = Label(language, "Label", "");
+        Add<LanguageSelection>(language);
         var info = Child(panel, "InfoRoot", 0, -250);
         Add<UIHideOnAwake>(info);
         Add<LinkButton>(Button(info, "LinkButton", null, null, "WEBSITE", -120, 0)).url = "https://example.com/game";

@@ -82,7 +82,8 @@ public class UISlider : MonoBehaviour
 }
 
 // A choice among items. Setting selection to a different item shows it on textLabel, sends
-// functionName to eventReceiver with the item and calls onSelectionChange.
+// functionName to eventReceiver with the item and calls onSelectionChange. A click opens the list:
+// a child "List" with one button per item, named by it; a click on one selects it and closes the list.
 public class UIPopupList : MonoBehaviour
 {
     public delegate void OnSelectionChange(string item);
@@ -107,6 +108,39 @@ public class UIPopupList : MonoBehaviour
                 eventReceiver.SendMessage(functionName, mSelectedItem, SendMessageOptions.DontRequireReceiver);
             if (onSelectionChange != null) onSelectionChange(mSelectedItem);
         }
+    }
+
+    GameObject mChild;
+
+    void OnClick()
+    {
+        if (mChild != null) { Close(); return; }
+        mChild = new GameObject("List");
+        mChild.transform.parent = transform;
+        mChild.transform.localPosition = Vector3.zero;
+        for (int i = 0; i < items.Count; i++)
+        {
+            var item = new GameObject(items[i]);
+            item.transform.parent = mChild.transform;
+            item.transform.localPosition = new Vector3(0f, -(i + 1), 0f);
+            item.AddComponent<BoxCollider>();
+            item.AddComponent<UILabel>().text = items[i];
+            var message = item.AddComponent<UIButtonMessage>();
+            message.target = gameObject;
+            message.functionName = "OnItemClick";
+        }
+    }
+
+    void OnItemClick(GameObject item)
+    {
+        selection = item.name;
+        Close();
+    }
+
+    void Close()
+    {
+        Destroy(mChild);
+        mChild = null;
     }
 }
 
