@@ -101,6 +101,7 @@ public static partial class Scene
         var sheepButton = Add<SheepButtonController>(sheep);
         sheepButton.imageButton = Add<UIImageButton>(sheep);
         sheepButton.imageButton.target = Sprite(sheep, "Sprite");
+        Add<RestartButtonController>(Button(panel, "RestartButton", null, null, null, 450, -300));
         Wire(hud);
 
         BuildPause(panel);
@@ -129,10 +130,13 @@ public static partial class Scene
         next.nextRoundSound.clip = new AudioClip { name = "NextRound" };
     }
 
-    static UISlider Slider(GameObject parent, string name, Color color, float x)
+    static UISlider Slider(GameObject parent, string name, Color color, string labelFormat, float x)
     {
         var go = Child(parent, name, x, 80);
         var slider = Add<UISlider>(go);
+        var label = Label(go, "Label", "", 0, 40).gameObject;
+        Add<SliderLabel>(label).labelFormat = labelFormat;
+        slider.eventReceiver = label;
         slider.foreground = Sprite(go, "Foreground").transform;
         slider.thumb = Sprite(go, "Thumb").transform;
         Add<UIButtonColor>(slider.thumb.gameObject);
@@ -161,9 +165,9 @@ public static partial class Scene
         var player = Add<Player>(go);
 
         var colorButtons = hud.transform.Find("ColorButtons").gameObject;
-        player.SliderR = Slider(colorButtons, "SliderR", Color.red, -200);
-        player.SliderG = Slider(colorButtons, "SliderG", Color.green, 0);
-        player.SliderB = Slider(colorButtons, "SliderB", Color.blue, 200);
+        player.SliderR = Slider(colorButtons, "SliderR", Color.red, "Red %c", -200);
+        player.SliderG = Slider(colorButtons, "SliderG", Color.green, "Green %c", 0);
+        player.SliderB = Slider(colorButtons, "SliderB", Color.blue, "Blue %c", 200);
         player.ButtonR = ColorButton(colorButtons, "ButtonR", -200);
         player.ButtonG = ColorButton(colorButtons, "ButtonG", 0);
         player.ButtonB = ColorButton(colorButtons, "ButtonB", 200);
@@ -263,10 +267,15 @@ public static partial class Scene
         var panel = Panel("PanelPause");
         var pause = Add<PauseController>(panel);
         pause.pauseButton = Add<UIButtonDelegate>(Button(playPanel, "PauseButton", null, null, null, 550, -300));
-        pause.continueButton = Add<UIButtonDelegate>(Button(panel, "ContinueButton", null, null, "CONTINUE", 0, 60));
-        pause.mainMenuButton = Add<UIButtonDelegate>(Button(panel, "MainMenuButton", null, null, "MAIN MENU", 0, -60));
+        var pausedRoot = Child(panel, "PausedRoot");
+        pause.continueButton = Add<UIButtonDelegate>(Button(pausedRoot, "ContinueButton", null, null, "CONTINUE", 0, 60));
+        pause.mainMenuButton = Add<UIButtonDelegate>(Button(pausedRoot, "MainMenuButton", null, null, "MAIN MENU", 0, -60));
         pause.volumeButton = Button(panel, "VolumeButton", null, null, null, 400, -300);
-        pause.whenPausedAnchors = new GameObject[0];
+        var sound = Add<SoundController>(pause.volumeButton);
+        sound.on = Sprite(pause.volumeButton, "On");
+        sound.off = Sprite(pause.volumeButton, "Off");
+        pause.whenPausedAnchors = new[] { pausedRoot };
+        pause.vignetteController = uiRoot.transform.Find("PanelVignette").GetComponent<VignetteController>();
     }
 
     static GameObject BackgroundProps(BackgroundManager.eBackground type)
@@ -274,6 +283,13 @@ public static partial class Scene
         var props = Prefab(type + "Props");
         Add<LandingPoint>(Child(props, "LandingPoint", 300, -100)).startingPoint = true;
         Add<LandingPoint>(Child(props, "CheeringPoint", -200, -100)).cheeringOnly = true;
+        if (type == BackgroundManager.eBackground.Field)
+        {
+            // Starts off screen to the left and crosses the menu's background each time the props are made.
+            var cloud = Child(props, "Cloud", -1350, 150);
+            ExSprite(cloud, 200, 100);
+            Add<RandomScreenTransit>(cloud);
+        }
         return props;
     }
 

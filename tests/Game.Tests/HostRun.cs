@@ -13,6 +13,9 @@ namespace Game.Tests
         // servicesUrl: run online, with the game's services at that address.
         readonly string servicesUrl;
 
+        // The random seed the game runs with, so runs repeat.
+        public string Seed = "1";
+
         public HostRun(string servicesUrl = null) { this.servicesUrl = servicesUrl; Directory.CreateDirectory(DataDir); }
 
         Process live;
@@ -52,7 +55,7 @@ namespace Game.Tests
                 RedirectStandardError = true,
                 UseShellExecute = false,
             };
-            start.Environment["GAME_RANDOM_SEED"] = "1";
+            start.Environment["GAME_RANDOM_SEED"] = Seed;
             if (servicesUrl != null) start.Environment["GAME_SERVICES_URL"] = servicesUrl;
             foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), servicesUrl == null ? "--offline" : null, "--data", DataDir, script })
                 if (arg != null) start.ArgumentList.Add(arg);

@@ -5,33 +5,38 @@ namespace Game.Tests
     public class ItemTests
     {
         [Fact]
-        public void ADroppedShieldTappedAndUsedFromTheInventoryTakesTheNextBite()
+        public void ADroppedWandTappedAndUsedFromTheInventoryKillsAndKeepsItsChargesIntoTheNextRound()
         {
-            using var host = new HostRun();
+            using var host = new HostRun { Seed = "2" };
             host.Start();
             foreach (string line in HostRun.StartGame("SwatchHard", "wait 3")) host.Send(line);
-            host.ShootUntil("ROUND 1 COMPLETE");
-            host.WaitFor("NextRoundButton/Label");
-            host.Send("click NextRoundButton");
-            host.Send("wait 4");
-            host.ShootUntil("ROUND 2 COMPLETE");
-            host.WaitFor("NextRoundButton/Label");
-            host.Send("click NextRoundButton");
-            host.Send("wait 4");
-            string drop = host.ShootUntil("item ItemShield", 10);
+            foreach (string round in new[] { "ROUND 1 COMPLETE", "ROUND 2 COMPLETE" })
+            {
+                host.ShootUntil(round);
+                host.Send("wait 10");
+                host.Send("click NextRoundButton");
+                host.Send("wait 4");
+            }
+            Assert.Contains("item ItemMagicWand at screen", host.ShootUntil("item ItemMagicWand", 10));
 
-            host.Send("tapat Shield");
+            host.Send("tapat MagicWand");
             host.Send("wait 0.5");
-            string held = host.Send("show");
-            Assert.True(held.Contains("inventory [Shield x1]"), drop + held);
+            Assert.Contains("kills 13  round 3  streak 12  multiplier x10  item none  inventory [MagicWand x1]", host.Send("show"));
             host.Send("click InventoryButton");
-            host.Send("wait 0.5");
-            string shielded = host.Send("show");
-            Assert.Contains("item none (shielded)  inventory []", shielded);
             host.Send("wait 4");
-            string bitten = host.Send("show");
-            Assert.Contains("health 1", bitten);
-            Assert.DoesNotContain("shielded", bitten);
+            string used = host.Send("show");
+            Assert.Contains("kills 19  round 3", used);
+            Assert.Contains("InventoryButton/CountLabel: \"x2\"", used);
+
+            // A wand with charges left outlasts the round's end, in the inventory and on the HUD, and still works.
+            host.ShootUntil("ROUND 3 COMPLETE");
+            host.WaitFor("NextRoundButton/Label");
+            host.Send("click NextRoundButton");
+            host.Send("wait 4");
+            Assert.Contains("inventory [MagicWand x1]", host.Send("show"));
+            host.Send("click InventoryButton");
+            host.Send("wait 1");
+            Assert.Contains("InventoryButton/CountLabel: \"x1\"", host.Send("show"));
         }
     }
 }

@@ -16,14 +16,14 @@ namespace Game.Tests
         {
             using var services = new ServicesRun(ServicesRun.Score("Zed", 500, "global", 2)).Start();
             using var host = new HostRun(services.Url);
-            string output = host.Play(HostRun.StartGame("SwatchHard", "wait 3.5", "key Alpha9", "key Space", "wait 25",
+            string output = host.Play(HostRun.StartGame("SwatchHard", "wait 3.5", "key Alpha8", "key Space", "wait 25",
                 "type NameInput Bastard", "wait 1", "click SubmitButton", "wait 3", "click GlobalButton", "wait 1", "show"));
 
             string board = HostRun.Screen(output, 0);
             Assert.Contains("GlobalGrid/Score_01/Name: \"1: Zed\"", board);
             Assert.Contains("GlobalGrid/Score_01/Score: \"500\"", board);
             Assert.Matches("GlobalGrid/Score_02/Name: \"2: (Woolson|Rainbow|Smiles|Unicorn)\"", board);
-            Assert.Contains("GlobalGrid/Score_02/Score: \"16\"", board);
+            Assert.Contains("GlobalGrid/Score_02/Score: \"64\"", board);
         }
 
         [Fact]

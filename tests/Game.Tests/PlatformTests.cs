@@ -23,10 +23,10 @@ namespace Game.Tests
         public void GameOverSubmitsThePlatformHighScore()
         {
             using var host = new HostRun();
-            string output = host.Play(HostRun.StartGame("SwatchHard", "wait 3.5", "key Alpha9", "key Space", "wait 25",
+            string output = host.Play(HostRun.StartGame("SwatchHard", "wait 3.5", "key Alpha8", "key Space", "wait 25",
                 "type NameInput Eve", "wait 1", "click SubmitMainMenuButton", "wait 3", "call UnitySocial.ShowLeaderboardsUI Insanity"));
 
-            Assert.Contains("[Leaderboard] highscores_insane 16", output);
+            Assert.Contains("[Leaderboard] highscores_insane 64", output);
         }
     }
 }

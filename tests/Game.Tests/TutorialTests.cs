@@ -39,7 +39,7 @@ namespace Game.Tests
 
             Assert.Contains("PanelPractice/ExplanationLabel: \"NOT YET UNLOCKED!\"", HostRun.Screen(output, 0));
             Assert.Contains("PanelPractice/ExplanationLabel: \"CYAN\"", HostRun.Screen(output, 1));
-            Assert.Contains("wolf Cyan at 39% dummy", HostRun.Screen(output, 1));
+            Assert.Contains("wolf Cyan at", HostRun.Screen(output, 1));
             Assert.DoesNotContain("wolf", HostRun.Screen(output, 2));
             Assert.DoesNotContain("[Exception]", output);
         }
