@@ -1,5 +1,4 @@
-// Stand-in for NGUI's Localization: the languages LanguageSelection lists, the current one read from its text asset and kept across runs.
-using System.Collections.Generic;
+// Stand-in for NGUI's Localization: the languages LanguageSelection lists (text assets named by the language), the current one kept across runs.
 using UnityEngine;
 
 // The scene's Localization component, if there is one. A language is a text asset of "key = value"
@@ -11,7 +10,6 @@ public class Localization : MonoBehaviour
     public TextAsset[] languages;
 
     [SerializeField] string mLanguage;
-    readonly Dictionary<string, string> mDictionary = new Dictionary<string, string>();
 
     public static Localization instance
     {
@@ -44,12 +42,6 @@ public class Localization : MonoBehaviour
 
     void Load(TextAsset asset)
     {
-        mDictionary.Clear();
-        foreach (string line in asset.text.Split('\n'))
-        {
-            int eq = line.IndexOf('=');
-            if (eq > 0) mDictionary[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
-        }
         mLanguage = asset.name;
         PlayerPrefs.SetString("Language", mLanguage);
         PlayerPrefs.Save();
