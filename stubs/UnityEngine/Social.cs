@@ -51,11 +51,14 @@ namespace UnityEngine.SocialPlatforms
 
         internal void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(this)); }
 
-        // The achievement ids set up for the game on the platform: SocialPlatform.json beside the build.
+        static string[] configured;
+
+        // The achievement ids set up for the game on the platform: SocialPlatform.json beside the build, read once.
         internal static string[] ConfiguredAchievements()
         {
+            if (configured != null) return configured;
             string path = Path.Combine(AppContext.BaseDirectory, "SocialPlatform.json");
-            return File.Exists(path) ? JsonSerializer.Deserialize<string[]>(File.ReadAllText(path)) : new string[0];
+            return configured = File.Exists(path) ? JsonSerializer.Deserialize<string[]>(File.ReadAllText(path)) : new string[0];
         }
 
         // Each configured achievement at its progress (0 when none).
