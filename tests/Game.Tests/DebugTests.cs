@@ -1,5 +1,3 @@
-using System.Globalization;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -8,7 +6,7 @@ namespace Game.Tests
     {
         static float Time(string output, int show)
         {
-            return float.Parse(Regex.Match(HostRun.Screen(output, show), @"time (\S+)s").Groups[1].Value, CultureInfo.InvariantCulture);
+            return HostRun.Time(HostRun.Screen(output, show));
         }
 
         [Fact]

@@ -107,6 +107,12 @@ namespace Game.Tests
             return output.Split("> show").Skip(n + 1).First().Split("\n> ")[0];
         }
 
+        // The game time a "show" printed, in seconds.
+        public static float Time(string screen)
+        {
+            return float.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"time (\S+)s").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         public void Dispose()
         {
             if (live != null && !live.HasExited) live.Kill(true);

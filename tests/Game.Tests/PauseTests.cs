@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -6,8 +5,6 @@ namespace Game.Tests
     public class PauseTests
     {
         const string Continue = "UIRoot/PanelPause/PausedRoot/ContinueButton";
-
-        static string Time(string screen) { return Regex.Match(screen, @"time (\S+)s").Groups[1].Value; }
 
         [Fact]
         public void ContinueHidesThePausedButtonsAndTimeRunsAgain()
@@ -19,10 +16,10 @@ namespace Game.Tests
             Assert.DoesNotContain("CONTINUE", HostRun.Screen(output, 0));
             string paused = HostRun.Screen(output, 1);
             Assert.Contains("PausedRoot/ContinueButton/Label: \"CONTINUE\"", paused);
-            Assert.Equal(Time(HostRun.Screen(output, 0)), Time(paused));
+            Assert.Equal(HostRun.Time(HostRun.Screen(output, 0)), HostRun.Time(paused));
             string resumed = HostRun.Screen(output, 2);
             Assert.DoesNotContain("CONTINUE", resumed);
-            Assert.NotEqual(Time(paused), Time(resumed));
+            Assert.NotEqual(HostRun.Time(paused), HostRun.Time(resumed));
             Assert.Contains(Continue + " is not active", output);
         }
 
