@@ -22,7 +22,8 @@ public static partial class Scene
         // As the scene is loaded, no serialized curve, list or [Serializable] options field is left null.
         foreach (var go in PlayerLoop.AllGameObjects())
             foreach (var c in go.GetComponents<MonoBehaviour>()) Fill(c, 0, false);
-        PlayerLoop.EndLoading(mb => mb is GameRoot ? 0 : mb is GameStateManager ? 2 : 1);
+        // The script execution order: ScalingEnforcer frames the camera before CameraController reads its framing as the game's.
+        PlayerLoop.EndLoading(mb => mb is GameRoot || mb is ScalingEnforcer ? 0 : mb is GameStateManager ? 2 : 1);
     }
 
     // ---- helpers: what the Inspector would hold ----

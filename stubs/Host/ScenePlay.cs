@@ -218,7 +218,8 @@ public static partial class Scene
     static void BuildSpawner()
     {
         var go = new GameObject("EnemySpawner");
-        go.transform.position = new Vector3(620, -150, 0);
+        // Just past the right edge of the 1520 units wide game view, so wolves walk in from off screen.
+        go.transform.position = new Vector3(860, -150, 0);
         var spawner = Add<EnemySpawner>(go);
         spawner.enemyPrefab = WolfPrefab("Wolf", typeof(Enemy));
         spawner.enemyDummyPrefab = WolfPrefab("DummyWolf", typeof(Dummy));

@@ -7,7 +7,7 @@ namespace Game.Tests
         [Fact]
         public void ADroppedWandTappedAndUsedFromTheInventoryKillsAndKeepsItsChargesIntoTheNextRound()
         {
-            using var host = new HostRun { Seed = "2" };
+            using var host = new HostRun { Seed = "5" };
             host.Start();
             foreach (string line in HostRun.StartGame("SwatchHard", "wait 3")) host.Send(line);
             foreach (string round in new[] { "ROUND 1 COMPLETE", "ROUND 2 COMPLETE" })
@@ -25,7 +25,7 @@ namespace Game.Tests
             host.Send("click InventoryButton");
             host.Send("wait 4");
             string used = host.Send("show");
-            Assert.Contains("kills 19  round 3", used);
+            Assert.Contains("kills 18  round 3", used);
             Assert.Contains("InventoryButton/CountLabel: \"x2\"", used);
 
             // A wand with charges left outlasts the round's end, in the inventory and on the HUD, and still works.

@@ -13,7 +13,7 @@ namespace Game.Tests
                 "key Alpha9", "key Space", "wait 1.5", "show", "key Alpha6", "key Space", "wait 1.5", "show"));
 
             Assert.Contains("wolf Dark Blue at", HostRun.Screen(output, 0));
-            Assert.Contains("camera: (0, 0) size 360", HostRun.Screen(output, 0));
+            Assert.Contains("camera: (0, -0) size 507", HostRun.Screen(output, 0));
             Assert.Contains("background: War  music: GamePlay", HostRun.Screen(output, 0));
             string afterKill = HostRun.Screen(output, 1);
             Assert.Contains("colour Black  health 1  score 64  kills 2  round 1  streak 1  multiplier x2", afterKill);

@@ -11,7 +11,7 @@ namespace Game.Tests
             string output = host.Play("wait 1.5", "click TapScreenButton", "wait 1.5", "show", "click PlayButton", "wait 2", "show");
 
             Assert.Contains("states: MainMenu  (focused: MainMenu)", HostRun.Screen(output, 0));
-            Assert.Contains("camera: (-238, 60) size 227", HostRun.Screen(output, 0));
+            Assert.Contains("camera: (-335, 60) size 227", HostRun.Screen(output, 0));
             Assert.Contains("PanelMainMenu/ButtonRoot/PlayButton/Label: \"PLAY\"", HostRun.Screen(output, 0));
             Assert.Contains("states: ChallengeOptions", HostRun.Screen(output, 1));
             Assert.Contains("SwatchHard/Label: \"INSANITY\"", HostRun.Screen(output, 1));
