@@ -75,6 +75,7 @@ public static class Show
         float playWidth = cam.orthographicSize * 2f * cam.aspect;
         foreach (Enemy e in GameRoot.EnemySpawnerMain.living)
         {
+            if (e == null) continue;
             var extra = (List<Color>)Private(e, "extraColors");
             int shot = (int)Private(e, "extraColorIndex");
             string extras = string.Join("+", extra.Skip(shot + 1).Select(ColorName));

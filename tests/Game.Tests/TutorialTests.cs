@@ -31,16 +31,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PracticeGivesAnUnlockedSwatchsDummyThatItsMixKillsAndRefusesALockedOne()
+        public void PracticeGivesAnUnlockedSwatchsDummyThatItsMixKillsRefusesALockedOneAndANewSwatchRemovesTheExtraDummy()
         {
             using var host = new HostRun();
             string output = host.Play("wait 1.5", "click TapScreenButton", "wait 1.5", "click PracticeButton", "wait 3",
-                "click ColorSwatch_00", "show", "click ColorSwatch_04", "wait 1", "show", "key Alpha6", "key Alpha9", "key Space", "show");
+                "click ColorSwatch_00", "show", "click ColorSwatch_04", "wait 1", "show", "key Alpha6", "key Alpha9", "key Space", "show",
+                "wait 2", "show", "click ColorSwatch_05", "show");
 
             Assert.Contains("PanelPractice/ExplanationLabel: \"NOT YET UNLOCKED!\"", HostRun.Screen(output, 0));
             Assert.Contains("PanelPractice/ExplanationLabel: \"CYAN\"", HostRun.Screen(output, 1));
             Assert.Contains("wolf Cyan at", HostRun.Screen(output, 1));
             Assert.DoesNotContain("wolf", HostRun.Screen(output, 2));
+            // After a kill the dummy comes back with an extra one, which a new swatch removes.
+            Assert.Equal(2, HostRun.Screen(output, 3).Split("  wolf ").Length - 1);
+            Assert.Equal(1, HostRun.Screen(output, 4).Split("  wolf ").Length - 1);
+            Assert.Contains("wolf Yellow at", HostRun.Screen(output, 4));
             Assert.DoesNotContain("[Exception]", output);
         }
     }
