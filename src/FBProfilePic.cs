@@ -54,11 +54,20 @@ public class FBProfilePic : MonoBehaviour
         loading = true;
         UnitySocial.FB_LoadProfilePic(inFBID, 256);
 
-        // Waits with no timeout; a failed download removes the cache entry and this waits until a
-        // later request succeeds.
-        while (UnitySocial.FB_GetProfilePicture(inFBID) == null)
+        // Waits with no timeout while the download is in flight.
+        while (UnitySocial.FB_GetProfilePicture(inFBID) == null && UnitySocial.FB_IsProfilePicRequested(inFBID))
         {
             yield return null;
+        }
+
+        // A newer id took over while this one loaded; its own coroutine shows it.
+        if (inFBID != fbid) yield break;
+
+        // A failed download removes the cache entry: loading ends, so the next SetFBID requests it again.
+        if (UnitySocial.FB_GetProfilePicture(inFBID) == null)
+        {
+            loading = false;
+            yield break;
         }
 
         loaded = true;

@@ -124,6 +124,12 @@ public static class UnitySocial
         return null;
     }
 
+    public static bool FB_IsProfilePicRequested(string fbid)
+    {
+        // True from the request until a failed download removes the entry.
+        return loadedProfilePictures.ContainsKey(fbid);
+    }
+
     #endregion
     
     #region Achievements

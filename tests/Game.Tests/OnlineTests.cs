@@ -43,20 +43,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithNoServerTheBoardCountsDownAndLoadsOnceTheServerIsUp()
+        public void WithNoServerTheBoardCountsDownAndTheBoardAndPictureLoadOnceTheServerIsUp()
         {
             using var services = new ServicesRun(ServicesRun.Score("Zed", 500, "global", 1));
             using var host = new HostRun(services.Url);
             host.Start();
-            foreach (string line in ToScores("click GlobalButton", "wait 1")) host.Send(line);
+            foreach (string line in ToScores("click GlobalButton", "click LogInButton", "wait 1")) host.Send(line);
             string failing = host.Send("show");
+            string noPicture = host.Send("call UIRoot/PanelFacebook/FacebookRoot/ProfilePic FBProfilePic.get_loaded");
             services.Start();
             host.Send("wait 7");
             string board = host.Send("show");
+            string picture = host.Send("call UIRoot/PanelFacebook/FacebookRoot/ProfilePic FBProfilePic.get_loaded");
 
             Assert.Matches(@"StatusLabel: ""Failed to load high scores,\\n trying again in \d seconds?""", failing);
             Assert.Contains("GlobalGrid/Score_01/Name: \"1: Zed\"", board);
             Assert.DoesNotContain("Failed", board);
+            // The profile picture that failed to download is requested again and shown.
+            Assert.EndsWith("False\n", noPicture);
+            Assert.EndsWith("True\n", picture);
         }
     }
 }
