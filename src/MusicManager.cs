@@ -71,12 +71,16 @@ public class MusicManager : MonoBehaviour {
     }
 
     public void StopCategory(eCategory category) {
-        CategoryData oldData = GetDataForCategory(this._currentCategory);
+        CategoryData oldData = GetDataForCategory(category);
 
         if(oldData != null) {
             oldData.fadeStartVolume = oldData.audioSource.volume;
             oldData.targetVolume = 0.0f;
+            oldData.fadeTime = 0.0f;
         }
+
+        // A stopped category can be played again.
+        if(category == _currentCategory) _currentCategory = eCategory.None;
     }
 
     public void PlayCategory(eCategory category) {
@@ -108,6 +112,8 @@ public class MusicManager : MonoBehaviour {
         if(oldData != null) {
             oldData.fadeStartVolume = oldData.audioSource.volume;
             oldData.targetVolume = 0.0f;
+            oldData.fadeTime = 0.0f;
+            oldData.fadeDuration = crossFadeDuration;
         } else {
             newData.fadeDuration = 0.0f;
         }
@@ -118,7 +124,8 @@ public class MusicManager : MonoBehaviour {
 
         newData.fadeStartVolume = newData.audioSource.volume;
         newData.targetVolume = GameRoot.DefaultMusicVolume;
-        newData.fadeDuration = crossFadeDuration;
+        newData.fadeTime = 0.0f;
+        if(oldData != null) newData.fadeDuration = crossFadeDuration;
         newData.audioSource.clip = newClip;
         newData.audioSource.loop = true;
         newData.audioSource.volume = newData.fadeStartVolume;
