@@ -57,6 +57,7 @@ public class ScoreMigration : MonoBehaviour
         // Stopping by name only works because the coroutine was started by the same string name
         // below.
         StopCoroutine("MigrateScoresCoroutine");
+        grabbingScores = false;
     }
 
     public void MigrateScoresAfter(int month, int day, int year)
@@ -87,6 +88,9 @@ public class ScoreMigration : MonoBehaviour
             Playtomic_Response response = Playtomic.Leaderboards.GetResponse("List");
             if (response.Success)
             {
+                // A page past the oldest score comes back empty, which ends the grab too.
+                if (response.Scores.Count == 0) completedGrab = true;
+
                 for (int i = 0; i < response.Scores.Count; i++)
                 {
                     // Scores are newest first, so the first one before startDay means every later
