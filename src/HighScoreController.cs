@@ -92,7 +92,7 @@ public class HighScoreController : MonoBehaviour {
 
     private Color? defaultTabColor = null;
 
-    public Color selectedTabColor = new Color(254, 119, 0, 255);
+    public Color selectedTabColor = new Color(254f / 255f, 119f / 255f, 0f, 1f);
 
 
     private string globalText = string.Empty;
@@ -1006,7 +1006,7 @@ public class HighScoreController : MonoBehaviour {
             
             if (scoreNodes.Count < 1)
             {
-                return;
+                continue;
             }
             
             var firstElement = scoreNodes[0];
