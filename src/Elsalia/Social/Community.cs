@@ -127,14 +127,15 @@ namespace Elsalia.Social
 			try
 			{
 				XmlSerializer xmls = new XmlSerializer(typeof(Community));
-				// FileMode.Create overwrites the previous save. Any failure is swallowed, so
-				// nothing reports a lost save.
-				FileStream fs = new FileStream(filePath, FileMode.Create);
-				xmls.Serialize(fs, Active);
-				fs.Close();
+				// FileMode.Create overwrites the previous save. A failure is reported as a lost save.
+				using (FileStream fs = new FileStream(filePath, FileMode.Create))
+				{
+					xmls.Serialize(fs, Active);
+				}
 			}
-			catch (System.Exception)
+			catch (System.Exception e)
 			{
+				UnityEngine.Debug.LogError("Community could not be saved: " + e.Message);
 			}
 		}
 
@@ -149,12 +150,14 @@ namespace Elsalia.Social
 			try
 			{
 				XmlSerializer xmls = new XmlSerializer(typeof(Community));
-				FileStream fs = new FileStream(filePath, FileMode.Open);
-				xmls.Deserialize(fs);
-				fs.Close();
+				using (FileStream fs = new FileStream(filePath, FileMode.Open))
+				{
+					xmls.Deserialize(fs);
+				}
 			}
-			catch (System.Exception)
+			catch (System.Exception e)
 			{
+				UnityEngine.Debug.LogError("Community could not be loaded: " + e.Message);
 			}
 		}
 
