@@ -824,7 +824,7 @@ public class HighScoreController : MonoBehaviour {
         if (!defaultTabColor.HasValue)
         {
             var defaultColor = globalButtonMessage.GetComponentInChildren<UILabel>().color;
-            defaultColor.a = 255f;
+            defaultColor.a = 1f;
             defaultTabColor = defaultColor;
         }
 
