@@ -64,7 +64,7 @@ public class CameraShake : MonoBehaviour
 	public void Begin(float time, float magnitude, float strength)
 	{
 		// Rest position is captured only when idle, so a Begin during a shake still returns to the
-		// original spot.
+		// original spot; the running shake stops, so only one moves the camera.
 		if(!shaking) {
 			unshookPosition = this.transform.position;
 		}
@@ -73,7 +73,8 @@ public class CameraShake : MonoBehaviour
 		this.magnitude = magnitude;
 		this.strength = strength;
 		
-		StartCoroutine(Shake_Coroutine());		
+		StopCoroutine("Shake_Coroutine");
+		StartCoroutine("Shake_Coroutine");		
 	}
 	
 	private IEnumerator Shake_Coroutine() 
