@@ -295,7 +295,7 @@ public class Player : Entity
 
 	public void ResetMultiplier()
 	{
-		scoreState.streakMultiplier = 0;
+		scoreState.streakMultiplier = 1;
 	}
 
 	public void RecordKill( Enemy enemy, int totalPeerPerfects )
@@ -322,8 +322,7 @@ public class Player : Entity
 
 		scoreState.totalPerfectKills += 1;
 			
-		// The streak multiplier applies after the round bonus. ResetMultiplier sets it to 0, so
-		// kills then score nothing until a beam changes it again.
+		// The streak multiplier applies after the round bonus. ResetMultiplier sets it back to 1.
 		scoreDelta *= scoreState.streakMultiplier;
 		// The difficulty modifier affects only the stored score. The floating "+N" text below
 		// shows the value before this modifier is applied.

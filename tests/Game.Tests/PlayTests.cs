@@ -8,8 +8,9 @@ namespace Game.Tests
         public void MatchingBeamKillsAndRaisesTheMultiplierWhileAMissBreaksTheStreak()
         {
             using var host = new HostRun();
+            // A reset multiplier is the neutral x1, so the first kill still scores.
             string output = host.Play(HostRun.StartGame("SwatchHard",
-                "wait 3.5", "show", "key Alpha8", "key Space", "wait 1.5", "show",
+                "wait 3.5", "show", "call Player Player.ResetMultiplier", "key Alpha8", "key Space", "wait 1.5", "show",
                 "key Alpha9", "key Space", "wait 1.5", "show", "key Alpha6", "key Space", "wait 1.5", "show"));
 
             Assert.Contains("wolf Dark Blue at", HostRun.Screen(output, 0));
