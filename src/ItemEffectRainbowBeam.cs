@@ -69,6 +69,12 @@ public class ItemEffectRainbowBeam : MonoBehaviour
     
     bool running = false;
 
+    // What the run changes, saved only when it starts from rest, so a run started again before its
+    // end still puts back the state from before the effect.
+    Vector2 innerBeamBaseScale, innerBeamStretchScale, outerBeamBaseScale, outerBeamStretchScale;
+    Vector3 originalFadePosition, propPos0, propPos1;
+    Color startColor;
+
     public bool DEBUG;
 
 
@@ -120,6 +126,7 @@ public class ItemEffectRainbowBeam : MonoBehaviour
     // entirety of the item effect, start to finish.
     IEnumerator Run_Coroutine()
     {
+        bool restarted = running;
         running = true;
         innerBeamBase.enabled = true;
         outerBeamBase.enabled = true;
@@ -131,10 +138,14 @@ public class ItemEffectRainbowBeam : MonoBehaviour
         glowBall.enabled = true;
 
         // -- Prelim for wraps of elements...
-        Vector2 innerBeamBaseScale = innerBeamBase.scale;
-        Vector2 innerBeamStretchScale = innerBeamStretch.scale;
-        Vector2 outerBeamBaseScale = outerBeamBase.scale;
-        Vector2 outerBeamStretchScale = outerBeamStretch.scale;
+        if (!restarted)
+        {
+            innerBeamBaseScale = innerBeamBase.scale;
+            innerBeamStretchScale = innerBeamStretch.scale;
+            outerBeamBaseScale = outerBeamBase.scale;
+            outerBeamStretchScale = outerBeamStretch.scale;
+            startColor = GameRoot.PlayerMain.TrueColor;
+        }
 
         // -- Darken background...
         BackgroundManager bgManager = FindObjectOfType(typeof(BackgroundManager)) as BackgroundManager;
@@ -146,7 +157,10 @@ public class ItemEffectRainbowBeam : MonoBehaviour
         fade.ChangeColor(Color.black);
         
         // -- Move fade in front of background props so props aren't effected:
-        Vector3 originalFadePosition = fade.transform.position;
+        if (!restarted)
+        {
+            originalFadePosition = fade.transform.position;
+        }
         Vector3 newFadePosition = fade.transform.position;
         // The fade is pushed back to z 85 and the Mist and Snow props go one unit further back, so
         // the darkening covers them too. Their old z values are saved here and put back at the
@@ -156,8 +170,6 @@ public class ItemEffectRainbowBeam : MonoBehaviour
 
         Transform prop0 = null;
         Transform prop1 = null;
-        Vector3 propPos0 = Vector3.zero;
-        Vector3 propPos1 = Vector3.zero;
 
         GameObject props = GameRoot.BackgroundManager.instantiatedProps;
         if (props != null)
@@ -165,13 +177,13 @@ public class ItemEffectRainbowBeam : MonoBehaviour
             prop0 = Utilities.FindInChildren(props.transform, "Mist");
             prop1 = Utilities.FindInChildren(props.transform, "Snow");
 
-            if (prop0 != null)
+            if (prop0 != null && !restarted)
             {
                 propPos0 = prop0.position;
                 Utilities.SetZ(prop0, newFadePosition.z + 1f);
             }
 
-            if (prop1 != null)
+            if (prop1 != null && !restarted)
             {
                 propPos1 = prop1.position;
                 Utilities.SetZ(prop1, newFadePosition.z + 1f);
@@ -214,8 +226,6 @@ public class ItemEffectRainbowBeam : MonoBehaviour
         // We may have to save off the initial color and restore it when we're done.
         GradientEffect gradientEffect = GameRoot.PlayerMain.GetComponentInChildren<GradientEffect>();
         gradientEffect.gradientOptions = effectGradientOptions;
-
-        Color startColor = GameRoot.PlayerMain.TrueColor;
 
         // Started by name because StopCoroutine(string) can only stop a coroutine that was started
         // with the same string.

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Game.Tests
@@ -37,6 +38,19 @@ namespace Game.Tests
             host.Send("click InventoryButton");
             host.Send("wait 1");
             Assert.Contains("InventoryButton/CountLabel: \"x1\"", host.Send("show"));
+        }
+
+        [Fact]
+        public void ARainbowBeamRunAgainPartWayEndsWithTheBeamItStartedFrom()
+        {
+            using var host = new HostRun();
+            const string scale = "call Player/RainbowBeamEffect/InnerBeamStretch exSprite.get_scale";
+            const string run = "call Player/RainbowBeamEffect ItemEffectRainbowBeam.Run";
+            string output = host.Play(HostRun.StartGame("SwatchHard", "wait 3.5", scale, run, "wait 1", run, "wait 8", scale));
+
+            string[] scales = output.Split("> " + scale + "\n").Skip(1).Select(s => s.Split('\n')[0]).ToArray();
+            Assert.Equal(scales[0], scales[1]);
+            Assert.DoesNotContain("[Exception]", output);
         }
     }
 }
