@@ -238,11 +238,11 @@ public class Enemy : Entity {
 		// Without the limit the big wolf sound always plays; with it, it waits
 		// bigWolfSoundTimeLimit seconds after the last one, shared across all wolves through the
 		// static time.
-		var shouldPlayBigWolf = (limitBigWolfSounds == false) || (Time.timeSinceLevelLoad - timeOfLastBigWolfSound >= bigWolfSoundTimeLimit);
+		var shouldPlayBigWolf = (limitBigWolfSounds == false) || (Time.time - timeOfLastBigWolfSound >= bigWolfSoundTimeLimit);
 		
 		if (shouldPlayBigWolf && HasNextColor() && bigWolfSound != null) {
 			bigWolfSound.Play();
-			timeOfLastBigWolfSound = Time.timeSinceLevelLoad;
+			timeOfLastBigWolfSound = Time.time;
 		} else if (isJumper && jumperSound != null) {
 			jumperSound.Play();
 		}
@@ -343,11 +343,11 @@ public class Enemy : Entity {
 				yield return new WaitForEndOfFrame();
 			}
 			
-			isJumper = false;
 			spriteAnimation.Play("Land");
 			while (spriteAnimation.IsPlaying("Land")) {
 				yield return new WaitForEndOfFrame();
 			}
+			isJumper = false;
 			
 	    	// The jump clip moves the sprite child; the root is moved to it and the child reset so
 	    	// walking continues from where it landed.
