@@ -96,8 +96,7 @@ public class EnemySpawner : MonoBehaviour
   {
     get
     {
-      return isInLoop ? 1 :
-         challengeRampEncounters != null ? challengeRampEncounters.Count : 1;
+      return isInLoop ? 1 : roundsInRamp;
     }
   }
 
@@ -544,7 +543,7 @@ public class EnemySpawner : MonoBehaviour
                 }
               }
 
-              e.maxSpeed = e.minSpeed = (wave.baseSpeed + fixedEnemy.relativeSpeed) * GetPlayTimeSpeedFactor() * (1 + maxSkillSpeedPct * GameRoot.PlayerMain.SkillFactor);
+              e.maxSpeed = e.minSpeed = (wave.baseSpeed + fixedEnemy.relativeSpeed) * GetPlayTimeSpeedFactor() * GetPlayerSkillSpeedFactor();
               e.PlaySoundForSpawn(fixedEnemy.jumpIn, false);
               e.BeginMove(fixedEnemy.jumpIn);
             }
