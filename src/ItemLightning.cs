@@ -25,12 +25,11 @@ public class ItemLightning : ItemBase
             return false;
         }
 
-        // Requires at least one enemy on screen. A jumper counts here even though DoStrikes never
-        // picks one as a target.
+        // Requires at least one enemy on screen that DoStrikes can target, so jumpers do not count.
         bool hasTarget = false;
         foreach (Enemy enemy in GameRoot.EnemySpawnerMain.living)
         {
-            if (!enemy.IsOffscreen())
+            if (!enemy.IsOffscreen() && !enemy.IsJumper)
             {
                 hasTarget = true;
                 break;
