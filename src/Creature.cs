@@ -199,48 +199,49 @@ public abstract class Creature : MonoBehaviour
 				if (coreClip != null)
 				{
 					spriteAnimation.Play(coreClip.name);
+				}
 
-					exSpriteAnimState coreState = spriteAnimation.GetCurrentAnimation();
-					WrapMode origWrapMode = coreState.wrapMode;
+				// With no core clip there is no core state, and the core part is skipped.
+				exSpriteAnimState coreState = coreClip != null ? spriteAnimation.GetCurrentAnimation() : null;
+				WrapMode origWrapMode = coreState != null ? coreState.wrapMode : WrapMode.Default;
 
-					while (true)
+				while (coreState != null)
+				{
+					// if the animation is not supposed to loop, we check if it has completed the current time
+					if (nextBehavior != eBehavior.None && !behaviorLocked)
 					{
-						// if the animation is not supposed to loop, we check if it has completed the current time
-						if (nextBehavior != eBehavior.None && !behaviorLocked)
+						// if it is not on loop, break out, that's how we'll allow the next animation to play (like the outro and then a different behavioral animation)
+						if (origWrapMode != WrapMode.Loop)
 						{
-							// if it is not on loop, break out, that's how we'll allow the next animation to play (like the outro and then a different behavioral animation)
-							if (origWrapMode != WrapMode.Loop)
-							{
-								break;
-							}
-
-							// if it is on loop, we want it to play the current clip through to the end and then loop, so we change the wrap mode temporarily
-							if (coreState.wrapMode == WrapMode.Loop)
-							{
-								// A looping core is switched to play once, so it finishes its current
-								// cycle before moving on instead of being cut mid-loop.
-								coreState.ChangeWrapModeSafe(WrapMode.Once);
-							}
-						}
-
-						// as long as the local let behavior is the same behavior we're running, and there is an animation playing
-						exSpriteAnimState currentState = spriteAnimation.GetCurrentAnimation();
-
-						if (currentState == null || currentState.name != coreState.name)
-						{
-							// this means the wrap has completed and is now done
 							break;
 						}
 
-						// update the animation to any time scale changes that may have occured since last frame
-						spriteAnimation.timeScale = GameRoot.EnemySpawnerMain.timeScale;
-
-						yield return null;
+						// if it is on loop, we want it to play the current clip through to the end and then loop, so we change the wrap mode temporarily
+						if (coreState.wrapMode == WrapMode.Loop)
+						{
+							// A looping core is switched to play once, so it finishes its current
+							// cycle before moving on instead of being cut mid-loop.
+							coreState.ChangeWrapModeSafe(WrapMode.Once);
+						}
 					}
 
-					// The wrap mode is restored so the clip loops again the next time it is chosen.
-					coreState.wrapMode = origWrapMode;
+					// as long as the local let behavior is the same behavior we're running, and there is an animation playing
+					exSpriteAnimState currentState = spriteAnimation.GetCurrentAnimation();
+
+					if (currentState == null || currentState.name != coreState.name)
+					{
+						// this means the wrap has completed and is now done
+						break;
+					}
+
+					// update the animation to any time scale changes that may have occured since last frame
+					spriteAnimation.timeScale = GameRoot.EnemySpawnerMain.timeScale;
+
+					yield return null;
 				}
+
+				// The wrap mode is restored so the clip loops again the next time it is chosen.
+				if (coreState != null) coreState.wrapMode = origWrapMode;
 
 				// run outro clip
 				if (currentBehaviorSet.outro != null)
