@@ -128,8 +128,8 @@ public static class TimeManager
 	/// </param>
 	public static void EndTimeRequest(TimeRequestHandle trh)
 	{
-		// The context should never be null
-		if (trh.context == null)
+		// Only a handle with no context is skipped; a destroyed context still ends its request
+		if ((object)trh.context == null)
 		{
 			return;
 		}

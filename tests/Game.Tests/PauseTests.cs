@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -45,6 +46,20 @@ namespace Game.Tests
             Assert.Contains("sound: off", HostRun.Screen(first, 0));
             Assert.Contains("states: MainMenu", second);
             Assert.Contains("sound: off", second);
+        }
+
+        [Fact]
+        public void EndingASlowdownWhoseRequesterIsDestroyedBringsBackFullSpeed()
+        {
+            PlayerLoop.Reset();
+            var requester = new GameObject("Slowdown");
+            var request = TimeManager.RequestTimeScale(0.5f, requester);
+            Assert.Equal(0.5f, Time.timeScale);
+
+            Object.Destroy(requester);
+            PlayerLoop.RunFrame();
+            TimeManager.EndTimeRequest(request);
+            Assert.Equal(1f, Time.timeScale);
         }
     }
 }
