@@ -11,8 +11,8 @@ public class exFlipSprite : MonoBehaviour
 		sprite = GetComponent<exSprite>();
 		if (sprite != null)
 		{
-			// Each sprite has a 50% chance of being mirrored once, when it wakes.
-			if (Random.value >= 0.5f)
+			// Unless flipRandomly is off, each sprite has a 50% chance of being mirrored once, when it wakes.
+			if (flipRandomly && Random.value >= 0.5f)
 			{
 				sprite.HFlip();
 			}
