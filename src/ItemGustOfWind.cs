@@ -52,8 +52,10 @@ public class ItemGustOfWind : ItemBase
             {
                 Enemy enemy = needsKnockBack[i];
 
+                // An enemy destroyed before the wave front reaches it is dropped from the list.
                 if (enemy == null)
                 {
+                    needsKnockBack.RemoveAt(i--);
                     continue;
                 }
 
@@ -71,8 +73,6 @@ public class ItemGustOfWind : ItemBase
                         enemy.Knockback(knockbackMultiplier);
                     }
 
-                    // Null entries are never removed, so a destroyed enemy keeps the loop running
-                    // until the player's health reaches zero.
                     needsKnockBack.Remove(enemy);
                     // Stepping i back after Remove keeps the loop from skipping the element that
                     // shifted into this slot.

@@ -167,6 +167,7 @@ public class Commands
     static object Convert(string value, Type type)
     {
         if (type == typeof(string)) return value;
+        if (value == "null" && !type.IsValueType) return null;
         if (type.IsEnum) return Enum.Parse(type, value, true);
         if (type == typeof(bool)) return bool.Parse(value);
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);

@@ -38,5 +38,21 @@ namespace Game.Tests
             host.Send("wait 1");
             Assert.Contains("InventoryButton/CountLabel: \"x1\"", host.Send("show"));
         }
+
+        [Fact]
+        public void AGustEndsWhenAPracticeDummyIsShotBeforeTheWaveReachesIt()
+        {
+            using var host = new HostRun();
+            string output = host.Play("wait 1.5", "touches 100 300 200 300 300 300 400 300", "guislide 3", "click TapScreenButton",
+                "wait 1.5", "click PlayButton", "wait 2", "click SwatchMedium", "wait 3",
+                "call EnemySpawner EnemySpawner.SpawnItem GustOfWind null", "wait 1.5", "tapat GustOfWind", "wait 0.5",
+                "key Alpha3", "key Alpha9", "show", "click InventoryButton", "key Space", "wait 5", "show",
+                "call GustOfWind ItemGustOfWind.get_WasUsed");
+
+            Assert.Contains("wolf Magenta at 37% dummy", HostRun.Screen(output, 0));
+            Assert.DoesNotContain("Magenta", HostRun.Screen(output, 1));
+            // The used gust is gone; only the prefab of that name answers.
+            Assert.Contains("get_WasUsed\nFalse", output);
+        }
     }
 }
