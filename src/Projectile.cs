@@ -58,7 +58,7 @@ public class Projectile : MonoBehaviour
 		{
 			localHorizontalLaunchOffset = -Mathf.Abs(localHorizontalLaunchOffset);	
 		}
-		else if (spawnPosition.x < localHorizontalLaunchOffset + 20.0f)
+		else if (spawnPosition.x < 20.0f - localHorizontalLaunchOffset)
 		{
 			localHorizontalLaunchOffset = Mathf.Abs(localHorizontalLaunchOffset);	
 		}
