@@ -119,9 +119,8 @@ public class ItemBase : MonoBehaviour
 		spawnPosition.z = (landingPosition.z = 10f);
 		this.spawnPos = spawnPosition;
 		base.transform.position = this.spawnPos;
-		// Uses landingPos before it is assigned, so the height comes from the previous landing
-		// point, which is zero on first use.
-		this.heightDist = maxWorldHeight - this.landingPos.y;
+		// The arc's height is measured from this toss's landing point.
+		this.heightDist = maxWorldHeight - landingPosition.y;
 		this.landingPos = landingPosition;
 		// Easy mode always pulses landed items.
 		if (!this.pulseOnLand && GameStateManager.IsActive(eGameStateType.Easy))
