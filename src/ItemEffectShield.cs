@@ -87,8 +87,11 @@ public class ItemEffectShield : MonoBehaviour
         formSound.Play();
 
         float t = 0f;
-        while (t < formingDuration)
+        bool formed = false;
+        while (!formed)
         {
+            // The last pass applies the curves at the forming duration itself.
+            formed = t >= formingDuration;
             t = Mathf.Clamp(t, 0f, formingDuration);
             float opacity = formingAlphaCurve.Evaluate(t);
             shield.opacity = opacity;
