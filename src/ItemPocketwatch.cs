@@ -68,9 +68,8 @@ public class ItemPocketwatch : ItemBase
             t = Mathf.Min(t, timeScaleFade);
             float timeScale = Mathf.Lerp(effectScale, 1f, t / timeScaleFade);
             GameRoot.EnemySpawnerMain.ChangeTimeScaleForEnemies(timeScale);
-            // Volume climbs from 0 to 1 during the fade back, starting from silence at the first
-            // frame.
-            source.volume = t / timeScaleFade;
+            // Volume falls from 1 to 0 during the fade back, reaching silence at the last frame.
+            source.volume = 1f - t / timeScaleFade;
             yield return null;
         }
 
