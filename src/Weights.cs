@@ -33,8 +33,8 @@ public class Weights
         {
             max = step + weights[i]; // Add the current weight
             // Random.Range for floats can return its upper bound. The rand == total check sends
-            // that edge case to index 0, not past the end.
-            if (((rand >= rollingSum) && (rand < max)) || (rand == total))
+            // that edge case to the first index with a weight, not past the end.
+            if (((rand >= rollingSum) && (rand < max)) || (rand == total && weights[i] > 0))
             {
                 return i;
             }
