@@ -57,6 +57,9 @@ public class WolfSpriteAnimationEvent : MonoBehaviour
 				yield break;
 			}
 
+			// The stage ends with the bite clip, when its damage is dealt.
+			if (!enemy.IsBiting) yield break;
+
 			yield return null;
 		}
 	}
