@@ -51,6 +51,8 @@ public class GameStateManager : MonoBehaviour
 	/// </summary>
 	private static Stack<GameStateBase> gameStates = new Stack<GameStateBase>(4);
 	private static GameStateManager instance = null;
+	// Set while a state is replaced, so the state below is not refocused in between.
+	private static bool replacingFocus = false;
 
 	/// <summary>
 	/// Pop current game state and push a new one
@@ -58,8 +60,19 @@ public class GameStateManager : MonoBehaviour
 	/// <returns>The gamestate that was pushed.</returns>
 	public static GameStateBase PopAndPushGameState(eGameStateType gameStateType)
 	{
+		replacingFocus = true;
 		PopGameState ();
-		return PushGameState (gameStateType);
+		GameStateBase pushed = PushGameState (gameStateType);
+		// Nothing was pushed, so the state below takes the focus after all.
+		if (replacingFocus)
+		{
+			replacingFocus = false;
+			if (HasActiveGameStates ())
+			{
+				GetFocusedGameState ().OnFocusStart ();
+			}
+		}
+		return pushed;
 	}
 
 	/// <summary>
@@ -115,11 +128,12 @@ public class GameStateManager : MonoBehaviour
 		}
 		
 		// The old top loses focus but stays active, so its OnActiveUpdate keeps running under the
-		// new state.
-		if (HasActiveGameStates ())
+		// new state. A state below a replaced one never got the focus back, so it does not lose it.
+		if (HasActiveGameStates () && !replacingFocus)
 		{
 			GetFocusedGameState ().OnFocusEnd ();
 		}
+		replacingFocus = false;
 		
 		gameStates.Push (gs);
 		
@@ -136,9 +150,9 @@ public class GameStateManager : MonoBehaviour
 			currentFocusedState.OnFocusEnd ();
 		}
 		
-		// Reverses the caller's list in place. The list is given bottom-first and, after
-		// reversing, is pushed in reverse order so the last pushed becomes focused: for [A,B,C] C
-		// is pushed first and A ends up on top. Only the final push gets OnFocusStart.
+		// Reverses the caller's list in place. The list is given top-first: after reversing, the
+		// last entry is pushed first and the first ends on top, focused: for [A,B,C] C is pushed
+		// first and A ends up on top. Only the final push gets OnFocusStart.
 		states.Reverse ();
 		
 		for(int i = 0; i < states.Count; ++i)
@@ -166,14 +180,14 @@ public class GameStateManager : MonoBehaviour
 		
 		GameStateBase retVal = gameStates.Pop ();
 		// Teardown runs in reverse of setup: focus end, then active end, then destroy. The state
-		// below is refocused only afterwards.
+		// below is refocused only afterwards, unless the popped state is being replaced.
 		retVal.OnFocusEnd ();
 		retVal.OnActiveEnd ();
 		// Destroy is deferred to the end of the frame, so the returned state is still usable by
 		// the caller this frame.
 		Destroy (retVal);
 
-		if (HasActiveGameStates ())
+		if (HasActiveGameStates () && !replacingFocus)
 		{
 			GetFocusedGameState ().OnFocusStart ();
 		}

@@ -18,6 +18,9 @@ namespace Game.Tests
             public override void OnActiveEnd() { Calls.Add(GetType().Name + ".ActiveEnd"); }
         }
 
+        // No game state claims None, so the manager's map takes this one (it is declared ahead of the
+        // states below, whose types the game's own states claim too).
+        [GameStateType(eGameStateType.None)] public class SwapState : RecordingState { }
         [GameStateType(eGameStateType.Play)] public class PlayState : RecordingState { }
         [GameStateType(eGameStateType.NextRound)] public class RoundState : RecordingState { }
         [GameStateType(eGameStateType.GameOver)] public class OverState : RecordingState { }
@@ -68,6 +71,19 @@ namespace Game.Tests
             Assert.Equal(new[] { "PlayState.FocusEnd", "OverState.ActiveStart", "RoundState.ActiveStart", "RoundState.FocusStart" }, Calls);
             Assert.Same(round, GameStateManager.GetFocusedGameState());
             Assert.Same(over, GameStateManager.GetActiveGameState(eGameStateType.GameOver));
+        }
+
+        [Fact]
+        public void ReplacingTheTopLeavesTheStateBelowOutOfFocus()
+        {
+            new GameObject("Manager").AddComponent<GameStateManager>();
+            GameStateManager.PushGameState(Make<PlayState>());
+            GameStateManager.PushGameState(Make<RoundState>());
+            Calls.Clear();
+
+            GameStateManager.PopAndPushGameState(eGameStateType.None);
+
+            Assert.Equal(new[] { "RoundState.FocusEnd", "RoundState.ActiveEnd", "SwapState.ActiveStart", "SwapState.FocusStart" }, Calls);
         }
 
         [Fact]
