@@ -21,6 +21,7 @@ public class HUDController: MonoBehaviour
 	public UILabel notificationLabel = null;
 	public UIWidget notificationLabelBG = null;
 	float notificationBGAlpha = 0.7f;
+	int notificationCount = 0;
 	
 	public AudioClip multikillClip = null;
 	
@@ -174,6 +175,9 @@ public class HUDController: MonoBehaviour
 	
 	public System.Collections.IEnumerator ShowNotificationCoroutine(string text, float holdDuration)
 	{
+		// A later notice takes the label over; this one then neither fades nor hides it.
+		int notification = ++notificationCount;
+		
 		// Turning the parent off then on makes its enable handlers run again even when a notice is
 		// already up.
 		if(notificationLabel.transform.parent.gameObject.activeSelf)
@@ -204,7 +208,7 @@ public class HUDController: MonoBehaviour
 		float t = -Time.deltaTime;
 		float duration = 0.15f;
 		
-		while(t < duration)
+		while(t < duration && notification == notificationCount)
 		{
 			t += Time.deltaTime;
 			float pct = Mathf.Clamp01(t / duration);
@@ -214,7 +218,8 @@ public class HUDController: MonoBehaviour
 			yield return null;
 		}
 		
-		NGUITools.SetActive(notificationLabel.transform.parent.gameObject, false);
+		if(notification == notificationCount)
+			NGUITools.SetActive(notificationLabel.transform.parent.gameObject, false);
 		
 		yield break;
 	}

@@ -55,9 +55,10 @@ public class MultiplierJuicer : MonoBehaviour
 		}
         // Stop anything in progress
         StopAllCoroutines();
-		// StopAllCoroutines can cut a jitter off mid-swing, so the rotation is put back before
-		// anything new starts.
+		// StopAllCoroutines can cut a jitter off mid-swing, so the rotation is put back and its
+		// tween ended there before anything new starts.
 		transform.rotation = Quaternion.Euler(originalRotation);
+		TweenRotation.Begin(widget.gameObject, 0f, transform.localRotation);
 
 		// if we have a multiplier, we go to level up mode
 		if (multiplier >= 2)		
@@ -87,9 +88,10 @@ public class MultiplierJuicer : MonoBehaviour
 		}
 		else 	// we don't have a mutliplier so reset
 		{
-			// Below 2 the label snaps back to its original size and the colour cycle restarts from
-			// the first colour. No effect runs here.
+			// Below 2 the label snaps back to its original size, where a pop or swell cut off
+			// midway is ended too, and the colour cycle restarts from the first colour.
 			widget.transform.localScale = currentScale = originalScale;	
+			TweenScale.Begin(widget.gameObject, 0f, originalScale);
 			colorIndex = 0;
 		}
 		

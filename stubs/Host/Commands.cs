@@ -182,7 +182,9 @@ public class Commands
             // A first word that is no TYPE.METHOD names an object, whether or not it is found.
             try { target = Find(words[1]); at = 2; } catch (CommandException) when (words[1].Contains(".") && !words[1].Contains("/")) { target = null; }
         }
-        string[] member = words[at].Split('.');
+        // The method follows the last dot, so the type may name its namespace.
+        int dot = words[at].LastIndexOf('.');
+        string[] member = { words[at].Substring(0, dot), words[at].Substring(dot + 1) };
         Type type = TypeNamed(member[0]);
         string[] args = words.Skip(at + 1).ToArray();
         var flags = BindingFlags.Public | BindingFlags.NonPublic | (target == null ? BindingFlags.Static : BindingFlags.Instance);

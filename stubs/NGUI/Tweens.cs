@@ -149,6 +149,21 @@ public class TweenRotation : UITweener
     {
         transform.localRotation = Quaternion.Slerp(Quaternion.Euler(from), Quaternion.Euler(to), factor);
     }
+
+    // Turns the object from its present rotation to `rot`; a zero duration jumps there at once.
+    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
+    {
+        TweenRotation comp = Begin<TweenRotation>(go, duration);
+        comp.from = comp.transform.localRotation.eulerAngles;
+        comp.to = rot.eulerAngles;
+        if (duration <= 0f)
+        {
+            comp.tweenFactor = 1f;
+            comp.Sample(1f, true);
+            comp.enabled = false;
+        }
+        return comp;
+    }
 }
 
 // Springs the local position towards target in real time (each millisecond closes strength/1000 of

@@ -24,6 +24,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALaterNoticeKeepsItsTimeAndALabelWhoseMultiplierFallsMidPopEndsUprightAtItsOwnSize()
+        {
+            using var host = new HostRun();
+            const string Hud = "call UIRoot/PanelPlay HUDController.", Label = "call UIRoot/PanelPlay/ScoreAnchor/ScoreRoot/MultiplierLabel ";
+            string output = host.Play(HostRun.StartGame("SwatchHard", "wait 3.5",
+                Hud + "ShowNotification FIRST", "wait 0.8", Hud + "ShowNotification SECOND", "wait 0.6", "show",
+                Hud + "UpdateMultiplier 2", "frames 5", Hud + "UpdateMultiplier 1", "wait 1",
+                Label + "TweenScale.get_scale", Label + "UnityEngine.Transform.get_localEulerAngles"));
+
+            Assert.Contains("NotificationLabel: \"SECOND\"", HostRun.Screen(output, 0));
+            Assert.Contains("get_scale\n(1.0, 1.0, 1.0)", output);
+            Assert.Contains("get_localEulerAngles\n(0.0, 0.0, 0.0)", output);
+        }
+
+        [Fact]
         public void ClearingTheEncounterCompletesTheRoundAndTheNextRoundsSequencePaysBeforeItsButton()
         {
             using var host = new HostRun();
