@@ -17,6 +17,7 @@ public class GameStateHighScore : GameStateBase
     private UIPanel facebookPanel;      // Facebook Panel
 
     FadeController fade;
+    private bool exiting = false;
 
     public override void OnActiveStart()
     {
@@ -65,8 +66,7 @@ public class GameStateHighScore : GameStateBase
         // Special case for walking back with the escape key
         if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape))
         {
-            // Each Escape press starts another exit coroutine. Nothing here stops a second press
-            // while one is already running.
+            // OnClickBack starts one exit only; later presses while it runs are ignored.
             OnClickBack();
         }
     }
@@ -75,11 +75,16 @@ public class GameStateHighScore : GameStateBase
     {
         // May need to wait until the other panels are done with their tweens
         //	before calling the pop game state functionality
-        StartCoroutine(WaitForTweenAndExit());
+        if (!exiting)
+        {
+            StartCoroutine(WaitForTweenAndExit());
+        }
     }
 
     private IEnumerator WaitForTweenAndExit()
     {
+        exiting = true;
+
         // Gather all tweens
         var tweens = new List<PennerTween>();
 

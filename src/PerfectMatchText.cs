@@ -61,6 +61,7 @@ public class PerfectMatchText : MonoBehaviour
 	}
 
 	private PennerTween tween;
+	private bool spawned;
 
 	void Awake()
 	{
@@ -97,6 +98,7 @@ public class PerfectMatchText : MonoBehaviour
 		StartCoroutine(Fade());
 
 		spawnedCount++;
+		spawned = true;
 		// With two live texts maxSpawn becomes 2, so the third uses end point index 2.
 		maxSpawn = Mathf.Max(maxSpawn, spawnedCount);
 	}
@@ -129,6 +131,9 @@ public class PerfectMatchText : MonoBehaviour
 
 	void OnDestroy()
 	{
+		// Only a text that Go counted is taken off the count.
+		if (!spawned)
+			return;
 		spawnedCount--;
 		// Slot numbering restarts only once every text is gone.
 		if (spawnedCount == 0)
