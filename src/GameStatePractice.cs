@@ -86,6 +86,8 @@ public class GameStatePractice : GameStateBase
 	public override void OnFocusEnd()
 	{
 		base.OnFocusEnd ();
+		// OnFocusStart starts the wait for the HUD again, so the how-to-play panel shows only in focus.
+		StopAllCoroutines ();
 
 		hudPanel.gameObject.SetActive (false);
 		practicePanel.gameObject.SetActive (false);

@@ -128,7 +128,7 @@ public class InventoryButtonController : MonoBehaviour
 
             // Half alpha marks an item that cannot be used right now; rechecked every frame
             // because usability can change mid-intro.
-            finalColor.a = item.CanUseItem() ? 1.0f : 0.5f;
+            finalColor.a = item != null && item.CanUseItem() ? 1.0f : 0.5f;
             sprite.color = Color.Lerp(Color.white, finalColor, pct);
             Utilities.SetUniformLocalScale(sprite.transform, baseScale * scaleCurve.Evaluate(t));
 
@@ -136,7 +136,7 @@ public class InventoryButtonController : MonoBehaviour
             t += Time.deltaTime;
         }
         introDone = true;
-        finalColor.a = item.CanUseItem() ? 1.0f : 0.5f;
+        finalColor.a = item != null && item.CanUseItem() ? 1.0f : 0.5f;
         sprite.color = finalColor;
         Utilities.SetUniformLocalScale(sprite.transform, baseScale);
         sparkles.Stop();

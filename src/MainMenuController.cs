@@ -134,6 +134,8 @@ public class MainMenuController : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 OnClickBack();
+                // The state switches once the slide-out it just started has finished.
+                return;
             }
             if (gameTypeSelected == eGameStateType.None)
             {

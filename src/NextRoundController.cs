@@ -138,7 +138,7 @@ public class NextRoundController : MonoBehaviour
             t = -Time.deltaTime;
             while (t < bonusPointFadeInDuration)
             {
-                t += Time.deltaTime / waitingToLeaveDurationFactor * 2000.5f;
+                t += Time.deltaTime / waitingToLeaveDurationFactor;
                 float pct = Mathf.Clamp01(t / bonusPointFadeInDuration);
                 bonusNameLabel.alpha = 1.0f - pct;
                 yield return null;

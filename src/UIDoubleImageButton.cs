@@ -35,8 +35,8 @@ public class UIDoubleImageButton : MonoBehaviour
         get { return isPressed; }
         set
         {
-            // Equal values return early, so OnPress runs only on a change; OnPress ignores the
-            // call while disabled, leaving isPressed unchanged.
+            // Equal values return early, so OnPress runs only on a change; OnPress ignores a
+            // press while disabled, leaving isPressed unchanged.
             if (isPressed == value) return;
             OnPress(value);
         }
@@ -87,7 +87,8 @@ public class UIDoubleImageButton : MonoBehaviour
 
     void OnPress(bool pressed)
     {
-		if (!enabled) return;
+		// A release still goes through while disabled, so OnDisable can clear the pressed look.
+		if (!enabled && pressed) return;
 
         isPressed = pressed;
         if (target != null) 
