@@ -82,8 +82,8 @@ public class PauseController : MonoBehaviour
 
         volumeButton.SetActive(activate);
 
-        // Handlers are added on every activation and removed only in OnDisable, so each pause adds
-        // one more subscription to continue and main menu.
+        // Handlers are added on every activation; hiding the anchors disables the continue and
+        // main-menu buttons, whose UIButtonDelegate then drops them, so each pause holds one.
         if (activate)
         {
             continueButton.clickDelegate += OnPause;
