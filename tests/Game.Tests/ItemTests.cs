@@ -26,6 +26,8 @@ namespace Game.Tests
             host.Send("wait 4");
             string used = host.Send("show");
             Assert.Contains("kills 18  round 3", used);
+            // The burst's kill texts share the one end point: the first holds it, the rest are dropped.
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(used, "KillText"));
             Assert.Contains("InventoryButton/CountLabel: \"x2\"", used);
 
             // A wand with charges left outlasts the round's end, in the inventory and on the HUD, and still works.
