@@ -22,6 +22,8 @@ public class GameStateGameOver : GameStateBase
     /// </summary>
     FacebookController   facebookController;     // Facebook Controller
     private UnityEngine.Color    killerColor;
+    // Set once the game over is left, so a second request cannot pop and push the states again.
+    private bool leaving = false;
     #endregion
 
     #region mono functions
@@ -46,11 +48,15 @@ public class GameStateGameOver : GameStateBase
     // Close out this game state and enter the main game state
     public void BackToMainMenu(eGameStateType gameStateType = eGameStateType.MainMenu)
     {
-        StartCoroutine(BackToMainMenu_Coroutine(gameStateType));
+        if (!leaving)
+        {
+            StartCoroutine(BackToMainMenu_Coroutine(gameStateType));
+        }
     }
 
     private IEnumerator BackToMainMenu_Coroutine(eGameStateType gameStateType)
     {
+        leaving = true;
         yield return StartCoroutine(FadeOutUI());
 
         // All states are cleared first, so the requested state is pushed onto an empty stack.
@@ -173,11 +179,15 @@ public class GameStateGameOver : GameStateBase
 
     public void PlayAgain()
     {
-        StartCoroutine(PlayAgain_Coroutine());
+        if (!leaving)
+        {
+            StartCoroutine(PlayAgain_Coroutine());
+        }
     }
 
     private IEnumerator PlayAgain_Coroutine()
     {
+        leaving = true;
         yield return StartCoroutine(FadeOutUI());
 
         GameStateManager.PopAll();

@@ -11,7 +11,8 @@ namespace Game.Tests
             using var host = new HostRun();
             string output = host.Play(HostRun.StartGame("SwatchHard",
                 "wait 3.5", "key Alpha8", "key Space", "wait 25", "show",
-                "type NameInput Eve", "wait 1", "click SubmitButton", "wait 3", "show", "click ChallengeButton", "wait 1", "show"));
+                "type NameInput Eve", "wait 1", "click SubmitButton", "wait 3", "show", "click ChallengeButton", "wait 1", "show",
+                "key Escape", "key Escape", "wait 6", "show"));
 
             string entry = HostRun.Screen(output, 0);
             Assert.Contains("states: Insanity > GameOver", entry);
@@ -21,6 +22,8 @@ namespace Game.Tests
             Assert.Contains("LocalGrid/Score_01/Name: \"1: Eve\"", board);
             Assert.Contains("LocalGrid/Score_01/Score: \"64\"", board);
             Assert.DoesNotContain("Score_01", HostRun.Screen(output, 2));
+            // Escape pressed twice on the list plays again once.
+            Assert.Contains("states: Insanity  (focused: Insanity)", HostRun.Screen(output, 3));
             Assert.Contains("Eve", File.ReadAllText(Path.Combine(host.DataDir, "Community.xml")));
             Assert.Contains("\"LastEnteredName\":\"Eve\"", File.ReadAllText(Path.Combine(host.DataDir, "PlayerPrefs.json")));
         }
