@@ -64,7 +64,7 @@ public class GameStateManager : MonoBehaviour
 		PopGameState ();
 		GameStateBase pushed = PushGameState (gameStateType);
 		// Nothing was pushed, so the state below takes the focus after all.
-		if (replacingFocus)
+		if (pushed == null)
 		{
 			replacingFocus = false;
 			if (HasActiveGameStates ())

@@ -36,6 +36,15 @@ public abstract class UITweener : MonoBehaviour
         return comp;
     }
 
+    // A tween begun with no duration jumps to its end at once and stops.
+    protected void FinishIfInstant()
+    {
+        if (duration > 0f) return;
+        tweenFactor = 1f;
+        Sample(1f, true);
+        enabled = false;
+    }
+
     protected virtual void OnEnable() { mLastRealTime = Time.realtimeSinceStartup; }
 
     void Update()
@@ -129,12 +138,7 @@ public class TweenScale : UITweener
         TweenScale comp = Begin<TweenScale>(go, duration);
         comp.from = comp.scale;
         comp.to = scale;
-        if (duration <= 0f)
-        {
-            comp.tweenFactor = 1f;
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.FinishIfInstant();
         return comp;
     }
 }
@@ -156,12 +160,7 @@ public class TweenRotation : UITweener
         TweenRotation comp = Begin<TweenRotation>(go, duration);
         comp.from = comp.transform.localRotation.eulerAngles;
         comp.to = rot.eulerAngles;
-        if (duration <= 0f)
-        {
-            comp.tweenFactor = 1f;
-            comp.Sample(1f, true);
-            comp.enabled = false;
-        }
+        comp.FinishIfInstant();
         return comp;
     }
 }
