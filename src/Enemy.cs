@@ -221,8 +221,8 @@ public class Enemy : Entity {
 	
 	protected void SpawnBloodAndBones(bool onlyBlood) {
 		if (bloodPrefab != null) {
-			GameObject bloo = Instantiate(bloodPrefab, (onlyBlood ? GetBloodShotOffPoint() : GetBloodSpatterPoint()), bloodPrefab.transform.rotation) as GameObject;
-			bloodEffect = bloo.GetComponent<BloodEffect>();
+			GameObject blood = Instantiate(bloodPrefab, (onlyBlood ? GetBloodShotOffPoint() : GetBloodSpatterPoint()), bloodPrefab.transform.rotation) as GameObject;
+			bloodEffect = blood.GetComponent<BloodEffect>();
 			bloodEffect.SetColor(SpriteColor);
 		}
 		
@@ -503,15 +503,14 @@ public class Enemy : Entity {
 		
 		//the play area is mostly the right half of the screen to infinity
 		//find percent distance to this
-		var posSelf = GameRoot.CameraMain.WorldToScreenPoint(this.player.transform.position);
-		var posPlayer = GameRoot.CameraMain.WorldToScreenPoint(transform.position);
+		var posPlayer = GameRoot.CameraMain.WorldToScreenPoint(this.player.transform.position);
+		var posSelf = GameRoot.CameraMain.WorldToScreenPoint(transform.position);
 		
-		var delta = Mathf.Abs(posSelf.x - posPlayer.x);
-		var max = (Screen.width - posSelf.x);
+		var delta = Mathf.Abs(posPlayer.x - posSelf.x);
+		var max = (Screen.width - posPlayer.x);
 		
 		// Ratio of the wolf's horizontal screen distance from the player to the screen width right
 		// of the player; values above 1 are possible when the wolf is beyond the right edge.
-		// posSelf holds the player's point and posPlayer the wolf's, despite the names.
 		return delta / max;
 	}
 }
