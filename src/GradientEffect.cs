@@ -114,15 +114,15 @@ public class GradientEffect : MonoBehaviour
 			float transformY = targetCamera.WorldToScreenPoint(transform.position).y;
 			// Centre of the band is transformY plus percentComplete times maxHeight, then lowered
 			// by half the range.
-			float botYMinusThirty = transformY - gradientOptions.rangeInPixels * 0.5f + percentComplete * gradientOptions.maxHeight;
+			float bandCenterY = transformY - gradientOptions.rangeInPixels * 0.5f + percentComplete * gradientOptions.maxHeight;
 			// Both edges are clamped to the sprite span from transformY to transformY plus
 			// maxHeight, widened by half the range.
 			float botYTop = Mathf.Min(
 				transformY + gradientOptions.maxHeight + gradientOptions.rangeInPixels * 0.5f, 
-				botYMinusThirty + gradientOptions.rangeInPixels * 0.5f);
+				bandCenterY + gradientOptions.rangeInPixels * 0.5f);
 			float botYBot = Mathf.Max(
 				transformY - gradientOptions.rangeInPixels * 0.5f, 
-				botYMinusThirty - gradientOptions.rangeInPixels * 0.5f);
+				bandCenterY - gradientOptions.rangeInPixels * 0.5f);
 			material.SetFloat("_Top", running ? botYTop : 0);
 			material.SetFloat("_Bot", running ? botYBot : 0);
 			material.SetFloat("_SinMagnitude", gradientOptions.sinMagnitude);

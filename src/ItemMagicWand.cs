@@ -365,15 +365,15 @@ public class ItemMagicWand : ItemBase
 
         while (true)
         {
-            bool waitForOthers = true;
+            bool allAtApex = true;
             // Projectiles that have not launched yet count as not at the apex, so every strike
             // waits for the last one to rise.
             foreach (ProjectileData pD in projectiles)
-                if (!pD.hasReachedApex) { waitForOthers = false; break; }
+                if (!pD.hasReachedApex) { allAtApex = false; break; }
 
             projectile.position += moveDir *waitDriftSpeed*Time.deltaTime;
 
-            if(waitForOthers)
+            if(allAtApex)
                 break;
             else
                 yield return null;
@@ -387,7 +387,7 @@ public class ItemMagicWand : ItemBase
         float origScaleY = orb.localScale.y;
         while (t <= timeToStrike)
         {
-            float nrmtT = t / timeToStrike;
+            float nrmT = t / timeToStrike;
             Vector3 dir = target.center - projectile.position;
             Vector3 dirNormalized = dir.normalized;
             projectile.right = dirNormalized;
@@ -397,7 +397,7 @@ public class ItemMagicWand : ItemBase
             moveToStrikeVelocity += Time.deltaTime * moveToStrikeAcceleration * dirNormalized;
             projectile.position += moveToStrikeVelocity * Time.deltaTime;
 
-            orb.localScale = new Vector3(Mathf.Lerp(origScaleX, maxScaleX, nrmtT), Mathf.Lerp(origScaleY, maxScaleY, nrmtT), orb.localScale.z);
+            orb.localScale = new Vector3(Mathf.Lerp(origScaleX, maxScaleX, nrmT), Mathf.Lerp(origScaleY, maxScaleY, nrmT), orb.localScale.z);
             
             t += Time.deltaTime;
             yield return null;

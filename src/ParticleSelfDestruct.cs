@@ -33,7 +33,7 @@ public class ParticleSelfDestruct : MonoBehaviour
 	{
 		aliveTime += Time.deltaTime;
 		
-		bool bShouldDestroy = false;
+		bool shouldKeep = false;
 		for (int i = 0; i < particleSystemRefs.Length; ++i)
 		{
 			if (particleSystemRefs[i] != null)
@@ -43,7 +43,7 @@ public class ParticleSelfDestruct : MonoBehaviour
 				// liveness counts.
 				if (particleSystemRefs[i].IsAlive() == true || ((aliveTime <= timeToLive) && (timeToLive > 0.0f)))
 				{
-					bShouldDestroy = true;
+					shouldKeep = true;
 					break;
 				}
 			}
@@ -52,7 +52,7 @@ public class ParticleSelfDestruct : MonoBehaviour
 		// The flag is set when the object should stay, so destruction happens only when no system
 		// kept it alive. If every reference is null, or there are none, it is destroyed on the
 		// first Update.
-		if (!bShouldDestroy)
+		if (!shouldKeep)
 		{
 			Destroy(gameObject);
 		}
