@@ -43,8 +43,8 @@ public class CreatureManager : MonoBehaviour
 		this.ClearCreatures();
 		// Highest trigger round across all packages; reaching it in Insanity marks the reveal
 		// achievement. Max throws if no package has any trigger.
-		this.furthestRoundTriggered = (from trigger in (from pkg in this.creaturePackages.Cast<CreaturePackage>()
-			select pkg.triggers).SelectMany((CreatureTrigger[] x) => x).Cast<CreatureTrigger>()
+		this.furthestRoundTriggered = (from trigger in (from pkg in this.creaturePackages
+			select pkg.triggers).SelectMany((CreatureTrigger[] x) => x)
 			select trigger.round).Max();
 	}
 
@@ -54,8 +54,8 @@ public class CreatureManager : MonoBehaviour
 	/// </summary>
 	public void NewCreatureOpportunity(int round)
 	{
-		List<CreaturePackage> list = new List<CreaturePackage>();
-		bool flag = false;
+		List<CreaturePackage> randomCandidates = new List<CreaturePackage>();
+		bool spawnedOnRound = false;
 		foreach (CreaturePackage cp in this.creaturePackages)
 		{
 			// Each package spawns at most once until ClearCreatures resets the flags.
@@ -69,24 +69,24 @@ public class CreatureManager : MonoBehaviour
 						// triggers are not checked.
 						if (trigger.spawnType == eCreatureSpawnType.RandomAfterRound && round >= trigger.round)
 						{
-							list.Add(cp);
+							randomCandidates.Add(cp);
 							break;
 						}
 						if (trigger.spawnType == eCreatureSpawnType.OnRound && round == trigger.round)
 						{
 							this.SpawnCreaturePackage(cp);
-							flag = true;
+							spawnedOnRound = true;
 							break;
 						}
 					}
 				}
 			}
 		}
-		if (!flag && list.Count > 0)
+		if (!spawnedOnRound && randomCandidates.Count > 0)
 		{
 			// Random.Range with int arguments excludes the max, so every index in the list can be
 			// chosen.
-			this.SpawnCreaturePackage(list[UnityEngine.Random.Range(0, list.Count)]);
+			this.SpawnCreaturePackage(randomCandidates[UnityEngine.Random.Range(0, randomCandidates.Count)]);
 		}
 		if (round == this.furthestRoundTriggered && GameRoot.LastGameTypePlayed == eGameStateType.Insanity)
 		{

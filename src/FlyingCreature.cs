@@ -84,12 +84,12 @@ public class FlyingCreature : Creature
 			return;
 		}
 		LandingPoint[] landingPoints = GameRoot.BackgroundManager.LandingPoints;
-		IEnumerable<LandingPoint> source = from p in landingPoints
+		IEnumerable<LandingPoint> freePoints = from p in landingPoints
 		where ((landingDesire == eLandingPointDesire.Standard && !p.cheeringOnly) || (landingDesire == eLandingPointDesire.StartingPoint && p.startingPoint) || (landingDesire == eLandingPointDesire.CheeringPoint && p.cheeringOnly)) && !p.occupied
 		select p;
 		// Random free perch matching the desire; with none free the request is dropped and the
 		// behavior is left unchanged.
-		LandingPoint landingPoint = (source.Count() <= 0) ? null : source.Shuffle().First();
+		LandingPoint landingPoint = (freePoints.Count() <= 0) ? null : freePoints.Shuffle().First();
 		if (landingPoint == null)
 		{
 			return;
