@@ -47,10 +47,10 @@ public class ItemBase : MonoBehaviour
 		{
 			if (_itemCountLabel == null)
 			{
-				GameObject gameObject = GameObject.FindGameObjectWithTag("InventoryCount");
-				if (gameObject != null)
+				GameObject labelObject = GameObject.FindGameObjectWithTag("InventoryCount");
+				if (labelObject != null)
 				{
-					_itemCountLabel = gameObject.GetComponent<UILabel>();
+					_itemCountLabel = labelObject.GetComponent<UILabel>();
 				}
 			}
 			return _itemCountLabel;
@@ -92,9 +92,7 @@ public class ItemBase : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		Color white = Color.white;
-		this.inputColor = white;
-		this.renderColor = white;
+		this.renderColor = this.inputColor = Color.white;
 		this.gathered = false;
 		this.pulseOnLand = false;
 		this.fadesToAutodestroy = true;

@@ -396,8 +396,8 @@ public class ItemEffectEntanglingRoots : MonoBehaviour {
 		bool allTreesInFullOpacity = false;
 		while(!allTreesInFullOpacity) {
 			allTreesInFullOpacity = true;
-			foreach(var t2 in trees) {
-				if (t2.opacity < 1f) {
+			foreach(var tree in trees) {
+				if (tree.opacity < 1f) {
 					allTreesInFullOpacity = false;
 					break;
 				}
