@@ -753,10 +753,10 @@ public class EnemySpawner : MonoBehaviour
       if (e == null)
         continue;
       Vector3 enemyScreenPos = GameRoot.CameraMain.WorldToScreenPoint(e.transform.position);
-      float worldDist = Mathf.Abs(playerScreenPos.x - enemyScreenPos.x);
+      float screenDist = Mathf.Abs(playerScreenPos.x - enemyScreenPos.x);
       // Distance is a fraction of the screen space to the right of the player.
-      float maxWorldDist = Screen.width - playerScreenPos.x;
-      float pctDist = worldDist / maxWorldDist;
+      float maxScreenDist = Screen.width - playerScreenPos.x;
+      float pctDist = screenDist / maxScreenDist;
       if (pctDist <= distance)
         return true;
     }
@@ -886,8 +886,7 @@ public class EnemySpawner : MonoBehaviour
     float postLoopIncrease = roundsPastEndOfLoop * tweaks.GetPostLoopSpeedIncreasePerRound();
     // Speed factor is 1 plus the curve at play-time progress times the maximum, plus a fixed step
     // for each round past the completed loop.
-    float p = 1 + difficulty.playtimeSpeedIncrease.Evaluate(playTime) * difficulty.speedFactorMax + postLoopIncrease;
-    return p;
+    return 1 + difficulty.playtimeSpeedIncrease.Evaluate(playTime) * difficulty.speedFactorMax + postLoopIncrease;
   }
 
   public float GetPlayTimeSpawnFactor()
