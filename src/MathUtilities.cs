@@ -22,8 +22,8 @@ public static class MathUtilities
         var times1 = Mathf.Pow(speed, 2) + Mathf.Sqrt(underRoot);
         var times2 = Mathf.Pow(speed, 2) - Mathf.Sqrt(underRoot);
 
-        angle1 = 57.29578f * Mathf.Atan(times1 / num);
-        angle2 = 57.29578f * Mathf.Atan(times2 / num);
+        angle1 = Mathf.Rad2Deg * Mathf.Atan(times1 / num);
+        angle2 = Mathf.Rad2Deg * Mathf.Atan(times2 / num);
     }
 
     #endregion //Static Member Functions
