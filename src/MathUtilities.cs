@@ -14,16 +14,16 @@ public static class MathUtilities
         // Leave both angles at zero
         if(underRoot < 0) return;
 
-        var num = gravity * x;
+        var denominator = gravity * x;
 
         // dangerously close to infinity; leave both angles at zero
-        if(Mathf.Approximately(num, 0)) return;
+        if(Mathf.Approximately(denominator, 0)) return;
 
-        var times1 = Mathf.Pow(speed, 2) + Mathf.Sqrt(underRoot);
-        var times2 = Mathf.Pow(speed, 2) - Mathf.Sqrt(underRoot);
+        var numerator1 = Mathf.Pow(speed, 2) + Mathf.Sqrt(underRoot);
+        var numerator2 = Mathf.Pow(speed, 2) - Mathf.Sqrt(underRoot);
 
-        angle1 = Mathf.Rad2Deg * Mathf.Atan(times1 / num);
-        angle2 = Mathf.Rad2Deg * Mathf.Atan(times2 / num);
+        angle1 = Mathf.Rad2Deg * Mathf.Atan(numerator1 / denominator);
+        angle2 = Mathf.Rad2Deg * Mathf.Atan(numerator2 / denominator);
     }
 
     #endregion //Static Member Functions
