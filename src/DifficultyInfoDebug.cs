@@ -66,16 +66,16 @@ public class DifficultyInfoDebug : MonoBehaviour
 		{
 			// Each flag stays true only if all four touches fall on its half. At most one can
 			// toggle per gesture.
-			bool left_to_right = true;
-			bool right_to_left = true;
+			bool allOnLeft = true;
+			bool allOnRight = true;
 
 			foreach(Touch t in Input.touches)
 			{
-				left_to_right &= t.position.x < Screen.width * 0.5f;
-				right_to_left &= t.position.x >= Screen.width * 0.5f;
+				allOnLeft &= t.position.x < Screen.width * 0.5f;
+				allOnRight &= t.position.x >= Screen.width * 0.5f;
 			}
-			if (right_to_left) showInfo = !showInfo;
-			if (left_to_right) showSlider = !showSlider;
+			if (allOnRight) showInfo = !showInfo;
+			if (allOnLeft) showSlider = !showSlider;
 
 			// The trigger is re-armed only after fewer than four touches, so holding four fingers
 			// toggles once.
