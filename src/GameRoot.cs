@@ -235,11 +235,9 @@ public class GameRoot : MonoBehaviour {
 	}
 
     public static bool HasLearnedAllColors() {
-        int count = 0;
         foreach(ColorMap.ColorPair cp in ColorMapping.colorPairs) {
             if(!HasLearnedColor(cp.name))
                 return false;
-            ++count;
         }
 
         return true;
@@ -343,7 +341,7 @@ public class GameRoot : MonoBehaviour {
     }
 
     public static ColorMap.ColorPair GetRandomUnlockedColorPair() {
-        var colorPairs = ColorMapping.colorPairs.Cast<ColorMap.ColorPair>().Where((cp) => HasLearnedColor(cp.name));
+        var colorPairs = ColorMapping.colorPairs.Where((cp) => HasLearnedColor(cp.name));
         if(colorPairs != null && colorPairs.Any()) {
             return colorPairs.ElementAt(UnityEngine.Random.Range(0, colorPairs.Count()));
         }
