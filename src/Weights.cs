@@ -47,15 +47,14 @@ public class Weights
     
     public T GetEnumValue<T>()
     {
-        Array v = System.Enum.GetValues(typeof(T));
+        Array values = System.Enum.GetValues(typeof(T));
 
         int index = GetIndex();
         // The index maps to enum declaration order, so the weights must line up with the order of
         // GetValues.
-        if ((index >= 0) && (index < v.Length))
+        if ((index >= 0) && (index < values.Length))
         {
-            object value = v.GetValue(index);
-            return (T)value;
+            return (T)values.GetValue(index);
         }
         return default(T);
     }
