@@ -12,21 +12,21 @@ public class DisableCollidersForTween : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		bool flag = false;
+		bool anyActive = false;
 		foreach (PennerTween pennerTween in this.tweensToMonitor)
 		{
 			if (pennerTween != null && pennerTween.isActive)
 			{
-				flag = true;
+				anyActive = true;
 				break;
 			}
 		}
 		foreach (Collider collider in this.collidersToDisable)
 		{
 			// Writes only on change to avoid toggling every frame.
-			if (collider.enabled != !flag)
+			if (collider.enabled != !anyActive)
 			{
-				collider.enabled = !flag;
+				collider.enabled = !anyActive;
 			}
 		}
 	}

@@ -9,17 +9,17 @@ public class UIHideOnAwake : MonoBehaviour
 
 	void Awake () 
 	{
-		bool v = false;
+		bool isDesiredState = false;
 		// The state is checked once, at Awake. An empty desiredGameStates always deactivates the
 		// object.
 		for(int i = 0; i < desiredGameStates.Length; i++)
 		{
 			if(desiredGameStates[i] == GameStateManager.GetFocusedGameStateType())
 			{	
-				v = true;
+				isDesiredState = true;
 				break;
 			}
 		}
-		NGUITools.SetActive(gameObject, v);
+		NGUITools.SetActive(gameObject, isDesiredState);
 	}
 }
