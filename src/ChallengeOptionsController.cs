@@ -97,9 +97,9 @@ public class ChallengeOptionsController : MonoBehaviour
         float scaleFactor = (float)GameRoot.UIRootMain.manualHeight / (float)Screen.height;
         // Three swatches share the width with five margins.
         float swatchWidth = (Screen.width - marginSize * 5) / 3;
-        Vector3 sPos = GameRoot.UICameraMain.cachedCamera.WorldToScreenPoint(backButtonGameObject.transform.position);
+        Vector3 backButtonScreenPos = GameRoot.UICameraMain.cachedCamera.WorldToScreenPoint(backButtonGameObject.transform.position);
         // The height runs from above the back button to the top of the screen, less two margins.
-        float swatchHeight = Screen.height - marginSize * 2 - sPos.y;
+        float swatchHeight = Screen.height - marginSize * 2 - backButtonScreenPos.y;
 
         foreach (UISprite swatch in swatchSprites)
         {

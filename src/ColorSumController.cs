@@ -23,7 +23,7 @@ public class ColorSumController : MonoBehaviour
 
 		// Input sprites fill from this index downward, so three inputs use slots 2, 1, 0 and two
 		// use slots 1, 0.
-		int inputColor = (numInputColors > 2) ? 2 : 1;
+		int inputColorIndex = (numInputColors > 2) ? 2 : 1;
 
 		for(int i = 0; i < 3; i++)
 		{
@@ -54,7 +54,7 @@ public class ColorSumController : MonoBehaviour
 				{
 				    // A name not found in the color map leaves its slot unchanged and doesn't use
 				    // up an index.
-				    inputColors[inputColor--].color = newColorPair.RenderColor;
+				    inputColors[inputColorIndex--].color = newColorPair.RenderColor;
 				}
 			}
 			colorSum.color = colorPair.RenderColor;

@@ -69,9 +69,9 @@ public class HowToPlayController : MonoBehaviour
 	{
 		public GameObject targetObject;
 		public TweenScale pulse;
-		public ObjectTween(GameObject zButton)
+		public ObjectTween(GameObject target)
 		{
-			this.targetObject = zButton;
+			this.targetObject = target;
 		}
 	}
 
@@ -725,10 +725,10 @@ public class HowToPlayController : MonoBehaviour
 		var remaps = from ColorPairToTextRemap remap in specialTextColors
 					where remap.name == name
 					select remap;
-		var remap1 = remaps.FirstOrDefault();
-		if(remap1 != null)
+		var firstRemap = remaps.FirstOrDefault();
+		if(firstRemap != null)
 		{
-			Color finalColor = remap1.textColor;
+			Color finalColor = firstRemap.textColor;
 			finalColor.a = 1;
 			return finalColor;
 		}

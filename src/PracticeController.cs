@@ -89,12 +89,12 @@ public class PracticeController: MonoBehaviour
 		if(!initialized)
 		{
 		int i = 0;
-		List<ColorMap.ColorPair> unsortedList = new List<ColorMap.ColorPair>(GameRoot.ColorMapping.colorPairs.ToArray());
-		unsortedList.Sort((x, y) => {
+		List<ColorMap.ColorPair> sortedPairs = new List<ColorMap.ColorPair>(GameRoot.ColorMapping.colorPairs.ToArray());
+		sortedPairs.Sort((x, y) => {
 			return desiredOrder.IndexOf(x.name).CompareTo(desiredOrder.IndexOf(y.name));
 		});
 
-		foreach(ColorMap.ColorPair cp in unsortedList)
+		foreach(ColorMap.ColorPair cp in sortedPairs)
 		{
 			// Black has no swatch, which keeps it out of both the grid and the unlocked list.
 			if(cp.input == Color.black)

@@ -46,12 +46,12 @@ public class UITiledSprite : UISlicedSprite
 			rect = NGUIMath.ConvertToPixels(rect, texture.width, texture.height, true);
 		}
 		
-		var coordinates = (Vector2)cachedTransform.localScale;
+		var scale = (Vector2)cachedTransform.localScale;
 		var pixelSize = atlas.pixelSize;
 		// Quad space runs 0..1, so a tile's size is its pixel size over the scale. Example: 32 px
 		// wide, scale x 128, pixelSize 1 gives 0.25, which is four tiles across.
-		var tileWidth = Mathf.Abs(rect.width / coordinates.x) * pixelSize;
-		var tileHeight = Mathf.Abs(rect.height / coordinates.y) * pixelSize;
+		var tileWidth = Mathf.Abs(rect.width / scale.x) * pixelSize;
+		var tileHeight = Mathf.Abs(rect.height / scale.y) * pixelSize;
 		
 		// The 0.01 floor keeps both loops finite, at most 100 by 100 tiles.
 		if (tileWidth < 0.01f || tileHeight < 0.01f)
