@@ -339,7 +339,7 @@ public class GameStateManager : MonoBehaviour
 		
 		foreach (Type type in possibleMatches)
 		{
-			object [] attributes = type.GetCustomAttributes (typeof(GameStateTypeAttribute), false) as object[];
+			object [] attributes = type.GetCustomAttributes (typeof(GameStateTypeAttribute), false);
 			
 			// Only types with exactly one attribute are mapped; a second type claiming an enum
 			// value already used makes Add throw.

@@ -250,7 +250,7 @@ public class HUDController: MonoBehaviour
 		// Grows from zero to the scale captured in Start.
 		comboLabel.transform.localScale = Vector3.zero;
 		comboLabel.enabled = true;
-		TweenScale ts = TweenScale.Begin(comboLabel.gameObject, 0.2f, comboLabelBaseScale) as TweenScale;
+		TweenScale ts = TweenScale.Begin(comboLabel.gameObject, 0.2f, comboLabelBaseScale);
 		while(ts.tweenFactor < 1) { yield return new WaitForEndOfFrame(); }
 		
 		yield return new WaitForSeconds(0.5f);
