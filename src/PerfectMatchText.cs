@@ -20,7 +20,7 @@ public class PerfectMatchText : MonoBehaviour
 
 	public UILabel label;
 	public float time = 1;
-	public float tweenDuration = 0.25f;
+	public float tweenDuration = cDefaultTweenDuration;
 	public Vector3? spawnPosition = null;
 
 	private Transform spawnPoint
