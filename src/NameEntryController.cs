@@ -21,7 +21,7 @@ public class NameEntryController : MonoBehaviour
 
     void Awake()
     {   
-        // The handler is never removed in the shown code, so it keeps firing while the object
+        // The handler is never removed, so it keeps firing while the object
         // exists; Refresh runs only when it is active.
         FacebookController.onFacebookLogInStatusChanged += RefreshForFacebook;
     }
