@@ -301,7 +301,7 @@ public class HighScoreController : MonoBehaviour {
             isLoadingList = true;
             // The mode is captured before the request so the results land in that mode's cache,
             // even if the player switches modes while waiting.
-            var activeSnapshot = activeGameType;
+            var activeGameTypeSnapshot = activeGameType;
 
             WWWForm form = new WWWForm();
 
@@ -328,7 +328,7 @@ public class HighScoreController : MonoBehaviour {
                 
                 List<ScoreEntry> targetCache = null;
                 
-                if (activeSnapshot == eGameStateType.Challenge)
+                if (activeGameTypeSnapshot == eGameStateType.Challenge)
                 {
                     loadedGlobalChallenge = true;
                     targetCache = globalChallengeScores;
@@ -356,7 +356,7 @@ public class HighScoreController : MonoBehaviour {
                 
                 // Rows are redrawn only if the player is still looking at this board and mode.
                 // Otherwise the data just waits in the cache.
-                if (activeLeaderboard == LeaderboardType.Global && activeGameType == activeSnapshot)
+                if (activeLeaderboard == LeaderboardType.Global && activeGameType == activeGameTypeSnapshot)
                 {
                     LoadDataIntoScoreLabels();
                 }
